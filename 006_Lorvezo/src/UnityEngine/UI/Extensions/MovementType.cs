@@ -1,0 +1,12 @@
+namespace UnityEngine.UI.Extensions
+{
+    /// <summary>
+    /// How content behaves past its bounds: it moves freely, springs back or stops at the edge.
+    /// </summary>
+    public enum MovementType
+    {
+        Unrestricted,
+        Elastic,
+        Clamped
+    }
+}
