@@ -1,0 +1,109 @@
+// Stand-in for Unity's coroutines and yield instructions (WaitForSeconds, WaitUntil, WaitWhile).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    /// <summary>Runs on its owner's frames until its iterator ends or it is stopped.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        private object waitingFor;
+        private float resumeAt;
+        private int lastStepFrame = -1;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            stack.Push(routine);
+        }
+
+        internal bool Runs(IEnumerator routine) => stack.Contains(routine);
+
+        internal void Stop()
+        {
+            done = true;
+            EngineLoop.coroutines.Remove(this);
+        }
+
+        /// <summary>Resumes once a frame, when what it waits for has come.</summary>
+        internal void Resume()
+        {
+            if (done || lastStepFrame == Time.frameCount) return;
+            switch (waitingFor)
+            {
+                case WaitForSeconds _ when Time.time < resumeAt:
+                case Coroutine other when !other.done:
+                    return;
+            }
+            Step();
+        }
+
+        internal void Step()
+        {
+            lastStepFrame = Time.frameCount;
+            while (!done)
+            {
+                var routine = stack.Peek();
+                if (!routine.MoveNext())
+                {
+                    stack.Pop();
+                    if (stack.Count == 0) Stop();
+                    continue;
+                }
+                waitingFor = routine.Current;
+                if (waitingFor is IEnumerator nested)
+                {
+                    stack.Push(nested);
+                    continue;
+                }
+                if (waitingFor is WaitForSeconds wait) resumeAt = Time.time + wait.seconds;
+                return;
+            }
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> predicate;
+
+        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
+
+        public override bool keepWaiting => !predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> predicate;
+
+        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
+
+        public override bool keepWaiting => predicate();
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Lorvezo.Tests
+{
+    /// <summary>
+    /// Base of every test that runs on the engine stand-in: a fresh player per test, its log kept,
+    /// and a test fails when a script threw.
+    /// </summary>
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly List<(LogType type, string message)> Logs = new List<(LogType, string)>();
+
+        protected EngineTest()
+        {
+            EngineLoop.Reset();
+            Application.logMessageReceived += OnLog;
+        }
+
+        private void OnLog(string condition, string stackTrace, LogType type) => Logs.Add((type, condition));
+
+        protected IEnumerable<string> Errors() => Logs.FindAll(l => l.type == LogType.Error).ConvertAll(l => l.message);
+
+        public virtual void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            var exception = Logs.Find(l => l.type == LogType.Exception);
+            Assert.True(exception.message == null, "A script threw: " + exception.message);
+        }
+    }
+}
