@@ -1,5 +1,5 @@
 using System;
-using Lorvezo.Primitive.Events;
+using Lorvezo.Primitives.Events;
 using Lorvezo.Primitives.Variables;
 using UnityEngine;
 

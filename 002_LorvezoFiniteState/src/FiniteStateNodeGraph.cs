@@ -99,8 +99,10 @@ namespace Lorvezo.FiniteState
                     Current.EnterState();
                 }
                 else {
-                    // A staged null, as RestartNode stages, leaves Current on the old state and
-                    // rearms the start node.
+                    // A staged null, as RestartNode stages, leaves no current state and rearms
+                    // the start node.
+                    Previous = Current;
+                    Current = null;
                     startNode.Restart();
                 }
                 OnChangedState?.Invoke();

@@ -25,6 +25,27 @@ namespace Lorvezo.Tests
 
         protected IEnumerable<string> Errors() => Logs.FindAll(l => l.type == LogType.Error).ConvertAll(l => l.message);
 
+        /// <summary>
+        /// A component on a new object, its serialized fields set by configure before the object
+        /// wakes, as when a scene loads.
+        /// </summary>
+        protected static T Spawn<T>(Action<T> configure = null) where T : Component
+        {
+            var gameObject = new GameObject(typeof(T).Name);
+            gameObject.SetActive(false);
+            var component = gameObject.AddComponent<T>();
+            configure?.Invoke(component);
+            gameObject.SetActive(true);
+            return component;
+        }
+
+        protected static T Asset<T>(string name) where T : ScriptableObject
+        {
+            var asset = ScriptableObject.CreateInstance<T>();
+            asset.name = name;
+            return asset;
+        }
+
         public virtual void Dispose()
         {
             Application.logMessageReceived -= OnLog;

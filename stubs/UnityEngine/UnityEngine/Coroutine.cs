@@ -41,6 +41,7 @@ namespace UnityEngine
             {
                 case WaitForSeconds _ when Time.time < resumeAt:
                 case Coroutine other when !other.done:
+                case AsyncOperation operation when !operation.isDone:
                     return;
             }
             Step();
@@ -105,5 +106,18 @@ namespace UnityEngine
         public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
 
         public override bool keepWaiting => predicate();
+    }
+
+    /// <summary>An operation that completes over frames, such as a scene load.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; private set; }
+        public event Action<AsyncOperation> completed;
+
+        internal void Complete()
+        {
+            isDone = true;
+            completed?.Invoke(this);
+        }
     }
 }

@@ -34,6 +34,7 @@ namespace UnityEngine
         public static void Frame(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
+            SceneManager.RunPendingOperations();
             RunStarts();
             foreach (var behaviour in behaviours.ToList())
             {
@@ -95,9 +96,11 @@ namespace UnityEngine
         }
 
         /// <summary>Applies a change to a hierarchy, then sends the messages of each object whose activity changed.</summary>
-        internal static void ChangeHierarchy(GameObject root, Action change)
+        internal static void ChangeHierarchy(GameObject root, Action change) => ChangeHierarchy(new[] { root }, change);
+
+        internal static void ChangeHierarchy(IEnumerable<GameObject> roots, Action change)
         {
-            var before = root.Subtree().Select(g => (g, g.activeInHierarchy)).ToList();
+            var before = roots.SelectMany(r => r.Subtree()).Select(g => (g, g.activeInHierarchy)).ToList();
             change();
             foreach (var (g, wasActive) in before)
             {

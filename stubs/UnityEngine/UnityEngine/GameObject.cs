@@ -18,7 +18,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            ownScene = SceneManager.ActiveSceneData;
+            ownScene = SceneManager.NewObjectScene;
             EngineLoop.gameObjects.Add(this);
             AddComponentInternal(typeof(Transform));
             foreach (var type in components) AddComponent(type);
@@ -59,6 +59,7 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.owner = this;
+            Serialized.FillDefaults(component);
             components.Add(component);
             if (activeInHierarchy) EngineLoop.Activate(component);
             return component;

@@ -42,6 +42,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serialized.FillDefaults(instance);
             EngineLoop.Send(instance, "Awake");
             EngineLoop.Send(instance, "OnEnable");
             return instance;
