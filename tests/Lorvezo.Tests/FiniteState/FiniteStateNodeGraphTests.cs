@@ -83,6 +83,26 @@ namespace Lorvezo.Tests.FiniteState
         }
 
         [Fact]
+        public void TimedConditionTakesItsTimeFromASharedVariable()
+        {
+            var start = graph.AddNode<StartNode>();
+            var a = StateNode(NewState("A"));
+            var timed = Timed(1f);
+            var seconds = Asset<SharedFloat>("Seconds");
+            seconds.Value = 0.5f;
+            Serialized.Set(Serialized.Get<FlexibleFloat>(timed, "time"), "variable", seconds);
+            var b = StateNode(NewState("B"));
+            Connect(start, "start", a, "enter");
+            Connect(a, "exit", timed, "input");
+            Connect(timed, "output", b, "enter");
+            Run();
+
+            EngineLoop.Frames(3, 0.25f);
+
+            Assert.Equal(new[] { "A", "B" }, entered);
+        }
+
+        [Fact]
         public void SceneConditionLetsItsInputThroughOnlyWhileTheSceneIsLoaded()
         {
             SceneManager.RegisterScene("Level", () => new GameObject("Board"));
