@@ -214,6 +214,37 @@ namespace Lorvezo.Localisation
 				Debug.LogError("Cannot save localisation outside of Editor!");
 				return;
 			}
+
+			// JsonUtility runs OnBeforeSerialize, so each entries file is written sorted and
+			// de-duplicated.
+			File.WriteAllText(Path.Combine(FolderPath, DefinitionFileNameBase + JsonExtension), JsonUtility.ToJson(definition, true));
+			foreach (LocalisationEntriesFile entriesFile in entriesFiles)
+			{
+				File.WriteAllText(Path.Combine(FolderPath, entriesFile.FileName), JsonUtility.ToJson(entriesFile, true));
+			}
+		}
+
+		/// <summary>
+		/// Writes a text back into the entry with this id; without one, the entry is added to the
+		/// entries file of that name, which is created when missing. RebuildDicts must run after.
+		/// </summary>
+		public void SetText(string textId, string fileName, string text)
+		{
+			LocalisationEntry entry = Entries.FirstOrDefault(e => e.ID.Equals(textId));
+			if (!(entry is null))
+			{
+				entry.SetJoined(text);
+				return;
+			}
+
+			LocalisationEntriesFile entriesFile = entriesFiles.FirstOrDefault(f => f.FileName.Equals(fileName));
+			if (entriesFile is null)
+			{
+				entriesFile = LocalisationEntriesFile.CreateLocalisationEntriesFile(fileName);
+				entriesFiles.Add(entriesFile);
+			}
+
+			entriesFile.AddEntry(new LocalisationEntry(textId, text));
 		}
 
 		public void OnBeforeSerialize()

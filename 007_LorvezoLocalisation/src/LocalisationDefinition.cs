@@ -41,14 +41,15 @@ namespace Lorvezo.Localisation
 		public IReadOnlyList<LanguageName> Names => names;
 
 		/// <summary>
-		/// The single name is stored under the definition's own id, so GetNameIn(ID) finds it.
+		/// The single name is the id itself, stored under the definition's own id, so GetNameIn(ID)
+		/// finds it.
 		/// </summary>
 		public static LocalisationDefinition CreateLocalisationDefinition(string id)
 		{
 			LocalisationDefinition localisationDefinition = new LocalisationDefinition();
 			localisationDefinition.id = id;
 			localisationDefinition.author = "Example Studio";
-			localisationDefinition.names.Add(LanguageName.CreateLanguageName(id, "Comments"));
+			localisationDefinition.names.Add(LanguageName.CreateLanguageName(id, id));
 			return localisationDefinition;
 		}
 

@@ -18,7 +18,7 @@ namespace Lorvezo.Localisation
 	public class LocalisationEntriesFile : IEquatable<LocalisationEntriesFile>, ISerializationCallbackReceiver
 	{
 		/// <summary>
-		/// Exposed only read-only; entries change through serialization, which deduplicates and
+		/// Exposed only read-only; entries are added one by one, and serialization deduplicates and
 		/// sorts them.
 		/// </summary>
 		[SerializeField]
@@ -36,6 +36,11 @@ namespace Lorvezo.Localisation
 		{
 			get => fileName;
 			set => fileName = value;
+		}
+
+		public void AddEntry(LocalisationEntry entry)
+		{
+			entries.Add(entry);
 		}
 
 		public static LocalisationEntriesFile CreateLocalisationEntriesFile(string fileName)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Lorvezo.Extensions;
 using UnityEngine;
 
@@ -426,7 +427,31 @@ namespace Lorvezo.Localisation
 			Load();
 		}
 
-		public void Load(bool saveAsset = true) { }
+		/// <summary>
+		/// Reads one localisation per folder, the comments folder apart, then picks the default;
+		/// the active language stays when it is still there.
+		/// </summary>
+		public void Load(bool saveAsset = true)
+		{
+			InitWatcher();
+			localisations.Clear();
+			commentsLocalisation = null;
+			foreach (string folder in FindLocalisationFolders().OrderBy(f => f, StringComparer.Ordinal))
+			{
+				var localisation = new Localisation(folder);
+				if (new DirectoryInfo(folder).Name.Equals(CommentsLanguageID))
+				{
+					commentsLocalisation = localisation;
+				}
+				else
+				{
+					localisations.Add(localisation);
+				}
+			}
+
+			UpdateDefaultLocalisation();
+			activeLocalisation = localisations.SingleOrDefault(l => l.ID.Equals(activeLocalisation?.ID)) ?? defaultLocalisation;
+		}
 
 		[ContextMenu("Sort & Deduplicate & Save Localisations")]
 		public void Save()
@@ -515,14 +540,103 @@ namespace Lorvezo.Localisation
 
 		private const string ExportDelimiter = "\t";
 
+		/// <summary>
+		/// One row per text id: id, comment, the file of each localisation, then the text of each
+		/// localisation twice, original and new. A cell with a tab, line break or quote is quoted.
+		/// </summary>
 		public void ExportToClipboard()
 		{
-
+			IEnumerable<string> rows = AllIDs.Select(id =>
+				new[] { id, commentsLocalisation != null && commentsLocalisation.TryGet(id, out var comment) ? comment : string.Empty }
+					.Concat(localisations.Select(l => l.ContainsKey(id) ? l.EntriesFileName(id) : string.Empty))
+					.Concat(localisations.SelectMany(l => l.TryGet(id, out var text) ? new[] { text, text } : new[] { string.Empty, string.Empty }))
+					.Select(ToExportCell)
+					.Aggregate((s1, s2) => s1 + ExportDelimiter + s2));
+			GUIUtility.systemCopyBuffer = string.Join("\n", new[] { GetExportTitles() }.Concat(rows));
 		}
 
+		/// <summary>
+		/// Takes each "new" text that differs from the localisation's text back into its entries;
+		/// a missing entry goes into the row's file for that localisation, else the row's first file.
+		/// </summary>
 		public void ImportFromClipboard()
 		{
+			foreach (List<string> row in ParseExportTable(GUIUtility.systemCopyBuffer).Skip(1))
+			{
+				List<string> files = row.Skip(2).Take(localisations.Count).ToList();
+				for (int i = 0; i < localisations.Count; i++)
+				{
+					string newText = row[2 + localisations.Count + 2 * i + 1];
+					if (newText.Equals(localisations[i].TryGet(row[0], out var text) ? text : string.Empty))
+					{
+						continue;
+					}
 
+					localisations[i].SetText(row[0], files[i].Length > 0 ? files[i] : files.First(f => f.Length > 0), newText);
+				}
+			}
+
+			localisations.ForEach(l => l.RebuildDicts());
+		}
+
+		private static string ToExportCell(string value)
+		{
+			return value.IndexOfAny(new[] { '\t', '\n', '\r', '"' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
+		}
+
+		private static List<List<string>> ParseExportTable(string table)
+		{
+			var rows = new List<List<string>>();
+			var row = new List<string>();
+			var cell = new StringBuilder();
+			bool quoted = false;
+			for (int i = 0; i < table.Length; i++)
+			{
+				char c = table[i];
+				if (quoted)
+				{
+					if (c != '"')
+					{
+						cell.Append(c);
+					}
+					else if (i + 1 < table.Length && table[i + 1] == '"')
+					{
+						cell.Append(c);
+						i++;
+					}
+					else
+					{
+						quoted = false;
+					}
+				}
+				else if (c == '"' && cell.Length == 0)
+				{
+					quoted = true;
+				}
+				else if (c == '\t' || c == '\n' || c == '\r')
+				{
+					row.Add(cell.ToString());
+					cell.Clear();
+					if (c != '\t')
+					{
+						rows.Add(row);
+						row = new List<string>();
+						i += c == '\r' && i + 1 < table.Length && table[i + 1] == '\n' ? 1 : 0;
+					}
+				}
+				else
+				{
+					cell.Append(c);
+				}
+			}
+
+			if (cell.Length > 0 || row.Count > 0)
+			{
+				row.Add(cell.ToString());
+				rows.Add(row);
+			}
+
+			return rows;
 		}
 	}
 }

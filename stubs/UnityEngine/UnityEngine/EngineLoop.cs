@@ -68,6 +68,13 @@ namespace UnityEngine
             for (var i = 0; i < count; i++) Frame(deltaTime);
         }
 
+        /// <summary>
+        /// An asset as the player loads it: what the editor authored and saved (author) is in place
+        /// before Awake and OnEnable run.
+        /// </summary>
+        public static T LoadAsset<T>(Action<T> author) where T : ScriptableObject =>
+            (T)ScriptableObject.Create(typeof(T), asset => author((T)asset));
+
         /// <summary>A GameObject that belongs to no scene: a prefab asset. Its scripts get no messages.</summary>
         public static GameObject CreatePrefab(string name)
         {

@@ -39,10 +39,13 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
-        public static ScriptableObject CreateInstance(Type type)
+        public static ScriptableObject CreateInstance(Type type) => Create(type, null);
+
+        internal static ScriptableObject Create(Type type, Action<ScriptableObject> author)
         {
             var instance = (ScriptableObject)Activator.CreateInstance(type, true);
             Serialized.FillDefaults(instance);
+            author?.Invoke(instance);
             EngineLoop.Send(instance, "Awake");
             EngineLoop.Send(instance, "OnEnable");
             return instance;

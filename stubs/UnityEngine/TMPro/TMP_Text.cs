@@ -1,0 +1,14 @@
+// Stand-in for TextMeshPro's text components: they hold the text they show.
+using UnityEngine;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MonoBehaviour
+    {
+        public virtual string text { get; set; } = "";
+    }
+
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+}
