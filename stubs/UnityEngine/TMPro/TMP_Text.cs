@@ -5,7 +5,7 @@ namespace TMPro
 {
     public abstract class TMP_Text : MonoBehaviour
     {
-        public virtual string text { get; set; } = "";
+        [field: SerializeField] public virtual string text { get; set; } = "";
     }
 
     public class TextMeshProUGUI : TMP_Text

@@ -38,6 +38,12 @@ namespace UnityEngine.SceneManagement
         public override int GetHashCode() => data?.GetHashCode() ?? 0;
     }
 
+    public static class SceneUtility
+    {
+        /// <summary>The registered scenes, in registration order, as paths of scene files.</summary>
+        public static string GetScenePathByBuildIndex(int buildIndex) => $"Assets/Scenes/{SceneManager.BuildScenes[buildIndex]}.unity";
+    }
+
     public static class SceneManager
     {
         private static readonly List<SceneData> scenes = new List<SceneData>();
@@ -67,6 +73,8 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Stand-in only: what loading the named scene builds, as its scene file would. It is then part of the build.</summary>
         public static void RegisterScene(string name, Action build) => builders[name] = build;
+
+        internal static List<string> BuildScenes => builders.Keys.ToList();
 
         public static int sceneCount => scenes.Count;
         public static int sceneCountInBuildSettings => builders.Count;

@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool isEnabled = true;
+        [SerializeField] private bool isEnabled = true;
 
         public bool enabled
         {

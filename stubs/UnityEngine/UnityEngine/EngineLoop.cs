@@ -41,6 +41,10 @@ namespace UnityEngine
                 if (behaviour.started && behaviour.isActiveAndEnabled) Send(behaviour, "Update");
             }
             foreach (var coroutine in coroutines.ToList()) coroutine.Resume();
+            foreach (var animator in Object.FindObjectsOfType<Animator>())
+            {
+                if (animator.enabled) animator.Advance(Time.deltaTime);
+            }
             foreach (var behaviour in behaviours.ToList())
             {
                 if (behaviour.started && behaviour.isActiveAndEnabled) Send(behaviour, "LateUpdate");

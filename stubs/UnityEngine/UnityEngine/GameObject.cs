@@ -57,6 +57,11 @@ namespace UnityEngine
 
         private Component AddComponentInternal(Type componentType)
         {
+            if (typeof(Transform).IsAssignableFrom(componentType) && components.Count > 0)
+            {
+                if (!componentType.IsInstanceOfType(transform)) transform.ReplaceWith((Transform)Activator.CreateInstance(componentType, true));
+                return transform;
+            }
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.owner = this;
             Serialized.FillDefaults(component);

@@ -13,12 +13,12 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        private Transform parentTransform;
+        internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Vector3 localScale { get; set; } = Vector3.one;
+        [field: SerializeField] public Vector3 localPosition { get; set; }
+        [field: SerializeField] public Quaternion localRotation { get; set; } = Quaternion.identity;
+        [field: SerializeField] public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent
         {
@@ -43,6 +43,21 @@ namespace UnityEngine
         public Transform Find(string childName) => children.FirstOrDefault(c => c.name == childName);
         public bool IsChildOf(Transform other) => this == other || (parentTransform != null && parentTransform.IsChildOf(other));
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+
+        /// <summary>Puts another transform (a RectTransform) in this one's place, keeping hierarchy and pose.</summary>
+        internal void ReplaceWith(Transform replacement)
+        {
+            replacement.owner = owner;
+            owner.components[0] = replacement;
+            replacement.parentTransform = parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = replacement;
+            replacement.children.AddRange(children);
+            children.ForEach(c => c.parentTransform = replacement);
+            replacement.localPosition = localPosition;
+            replacement.localRotation = localRotation;
+            replacement.localScale = localScale;
+            destroyed = true;
+        }
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
