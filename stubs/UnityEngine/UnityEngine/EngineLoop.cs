@@ -28,6 +28,7 @@ namespace UnityEngine
             pendingDestroys.Clear();
             Time.Reset();
             SceneManager.Reset();
+            Application.isEditor = false;
         }
 
         /// <summary>Runs one frame: pending Starts, Update, coroutines, LateUpdate, then deferred Destroys.</summary>
