@@ -1,4 +1,5 @@
 // Stand-in for uGUI's event system: pointer handler interfaces and their delivery to a GameObject.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.EventSystems
@@ -17,9 +18,31 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+    }
+
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
+
+        public GameObject currentSelectedGameObject { get; set; }
+
+        /// <summary>The active UI graphics whose screen rectangle holds the pointer, topmost (last drawn) first.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            var corners = new Vector3[4];
+            foreach (var graphic in FindObjectsOfType<UI.Graphic>().Where(g => g.isActiveAndEnabled).Reverse())
+            {
+                if (!(graphic.transform is RectTransform rect)) continue;
+                rect.GetWorldCorners(corners);
+                var p = eventData.position;
+                if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
+                    raycastResults.Add(new RaycastResult { gameObject = graphic.gameObject });
+            }
+        }
     }
 
     public class BaseEventData

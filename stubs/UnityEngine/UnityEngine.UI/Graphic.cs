@@ -17,4 +17,24 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) => isOn = value;
     }
+
+    public class Selectable : MonoBehaviour
+    {
+        [field: SerializeField] public bool interactable { get; set; } = true;
+    }
+
+    /// <summary>A click delivered through the event system invokes onClick while the button is interactable.</summary>
+    public class Button : Selectable, EventSystems.IPointerClickHandler
+    {
+        public Events.UnityEvent onClick = new Events.UnityEvent();
+
+        public void OnPointerClick(EventSystems.PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable) onClick.Invoke();
+        }
+    }
+
+    public class ScrollRect : MonoBehaviour
+    {
+    }
 }

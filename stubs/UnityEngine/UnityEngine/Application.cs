@@ -14,6 +14,18 @@ namespace UnityEngine
         public static bool isEditor { get; set; }
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "Lorvezo");
         public static int targetFrameRate { get; set; } = -1;
+        /// <summary>Set by the host to run as on a phone or a console.</summary>
+        public static bool isMobilePlatform { get; set; }
+        public static bool isConsolePlatform { get; set; }
+        /// <summary>Stand-in only: true once Quit was called.</summary>
+        public static bool hasQuit { get; internal set; }
+
+        /// <summary>Sends OnApplicationQuit to the active scripts; the host ends the program.</summary>
+        public static void Quit()
+        {
+            foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>()) EngineLoop.Send(behaviour, "OnApplicationQuit");
+            hasQuit = true;
+        }
 
         internal static void Report(string condition, string stackTrace, LogType type) =>
             logMessageReceived?.Invoke(condition, stackTrace, type);

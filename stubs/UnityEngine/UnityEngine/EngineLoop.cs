@@ -16,6 +16,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly List<ScriptableObject> assets = new List<ScriptableObject>();
         private static readonly List<Object> pendingDestroys = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
@@ -25,16 +26,19 @@ namespace UnityEngine
             gameObjects.Clear();
             behaviours.Clear();
             coroutines.Clear();
+            assets.Clear();
             pendingDestroys.Clear();
             Time.Reset();
             SceneManager.Reset();
-            Application.isEditor = false;
+            Application.isEditor = Application.isMobilePlatform = Application.isConsolePlatform = Application.hasQuit = false;
+            InputSystem.InputUpdate.Reset();
         }
 
         /// <summary>Runs one frame: pending Starts, Update, coroutines, LateUpdate, then deferred Destroys.</summary>
         public static void Frame(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
+            InputSystem.InputUpdate.Frame();
             SceneManager.RunPendingOperations();
             RunStarts();
             foreach (var behaviour in behaviours.ToList())
@@ -156,14 +160,17 @@ namespace UnityEngine
             if (behaviour.awoken) Send(behaviour, "OnDestroy");
         }
 
-        /// <summary>Calls a parameterless message declared on the most derived type that has one; exceptions are logged.</summary>
+        /// <summary>
+        /// Calls a parameterless message declared on the most derived type that has one; exceptions
+        /// are logged. A message that returns an IEnumerator (Start) runs as a coroutine.
+        /// </summary>
         internal static void Send(Object target, string message)
         {
             var method = FindMessage(target.GetType(), message);
             if (method == null) return;
             try
             {
-                method.Invoke(target, null);
+                if (method.Invoke(target, null) is System.Collections.IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
             {

@@ -51,6 +51,14 @@ namespace UnityEngine
         }
     }
 
+    public static class Resources
+    {
+        /// <summary>Every loaded object of the type: assets, and components of scene objects and prefabs.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
+            EngineLoop.assets.Where(a => !a.destroyed).OfType<T>()
+                .Concat(EngineLoop.gameObjects.SelectMany(g => g.components).OfType<T>()).ToArray();
+    }
+
     internal static class Cloner
     {
         /// <summary>New objects and components of the same types, built outside any scene so no message is sent yet.</summary>

@@ -45,6 +45,7 @@ namespace UnityEngine
         {
             var instance = (ScriptableObject)Activator.CreateInstance(type, true);
             Serialized.FillDefaults(instance);
+            EngineLoop.assets.Add(instance);
             author?.Invoke(instance);
             EngineLoop.Send(instance, "Awake");
             EngineLoop.Send(instance, "OnEnable");

@@ -43,6 +43,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A screen-space overlay canvas: its RectTransforms are laid out in screen pixels.</summary>
+    public class Canvas : Behaviour
+    {
+        [field: SerializeField] public float scaleFactor { get; set; } = 1f;
+    }
+
     /// <summary>Missing art: a sprite is a blank placeholder known by its name.</summary>
     public class Sprite : Object
     {

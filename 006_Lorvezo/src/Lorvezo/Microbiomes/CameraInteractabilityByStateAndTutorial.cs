@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lorvezo.FiniteState;
 using Lorvezo.Internal.NonNull;
-using Lorvezo.Primitives.Runtime;
 using UnityEngine;
 
 namespace Lorvezo.Microbiomes
@@ -141,7 +140,7 @@ namespace Lorvezo.Microbiomes
         private void SetFullyInteractable()
         {
             // While a tutorial runs, the listed states do not unlock the camera.
-            if (tutorialSystem.CurrentStep is TutorialEnums.Step.NoTutorial)
+            if (tutorialSystem.CurrentStep is TutorialEnums.Step.None)
             {
                 cameraController.Zoomable = true;
                 cameraController.Draggable = true;

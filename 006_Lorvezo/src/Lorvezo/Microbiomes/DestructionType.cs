@@ -1,11 +1,11 @@
 namespace Lorvezo.Microbiomes
 {
   /// <summary>
-  /// How a placeable was destroyed. NoneYet is the value before any destruction has happened.
+  /// How a placeable was destroyed. None is the value before any destruction has happened.
   /// </summary>
   public enum DestructionType
   {
-    NoneYet,
+    None,
     Starvation,
     Consumption,
     OutsideGameLogic

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 
 using Lorvezo.Internal.NonNull;
-using Lorvezo.PeopleProject.State;
 using Lorvezo.Extensions;
 
 namespace Lorvezo.Microbiomes

@@ -596,7 +596,7 @@ namespace Lorvezo.Microbiomes
 
                     switch (spawnType)
                     {
-                        case SpawnType.Initial:
+                        case SpawnType.DesignTime:
                             this.ElementView.AnimateIdle();
                             break;
                         case SpawnType.Placement:

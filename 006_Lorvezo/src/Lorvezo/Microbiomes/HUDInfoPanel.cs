@@ -14,7 +14,7 @@ namespace Lorvezo.Microbiomes
   /// </summary>
   public class HUDInfoPanel : APoolControllerWContent<InfoPanelAbilityTemplate, ElementViewAbilityEntry>
   {
-    [SerializeField] [NonNull] private PanelAnimationController panel;
+    [SerializeField] [NonNull] private Panels.Panel panel;
     [SerializeField] [NonNull] private SharedPlaceableObject    sharedPlaceableForInfo;
     [SerializeField] [NonNull] private Image                 iconImage;
     [SerializeField] [NonNull] private LocalisedTmpText      nameText;
@@ -35,12 +35,12 @@ namespace Lorvezo.Microbiomes
 
         // While the close animation runs, content is swapped only once closing has finished.
         if (panel.IsAnimating) {
-        	panel.OnClosedE += SetContent;
+        	panel.OnCloseCompleteE += SetContent;
         }
         else {
         	// The handler is also kept when content is set straight away, so the next finished
         	// close fills the panel again; SetContent removes it each time it runs.
-        	panel.OnClosedE += SetContent;
+        	panel.OnCloseCompleteE += SetContent;
 	        SetContent();
         }
       }
@@ -52,7 +52,7 @@ namespace Lorvezo.Microbiomes
     private void SetContent()
     {
 	    // Unsubscribes first so each subscription fills the panel only once.
-	    panel.OnClosedE -= SetContent;
+	    panel.OnCloseCompleteE -= SetContent;
 	    // The selection may have been cleared while the panel was closing; in that case it stays
 	    // closed.
 	    if (sharedPlaceableForInfo.Value != null) {

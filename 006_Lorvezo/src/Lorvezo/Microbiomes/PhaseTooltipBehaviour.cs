@@ -36,7 +36,7 @@ namespace Lorvezo.Microbiomes
             {
                 // Opening the tooltip counts as finishing the current tutorial step whenever a
                 // tutorial is running.
-                if (tutorialSystem.CurrentStep != TutorialEnums.Step.Inactive)
+                if (tutorialSystem.CurrentStep != TutorialEnums.Step.None)
                 {
                     tutorialSystem.CompletedStep();
                 }

@@ -52,10 +52,10 @@ namespace Lorvezo.Microbiomes
                 {
                     switch (dir)
                     {
-                        case NeighbourDirection.Direction.Up:
-                        case NeighbourDirection.Direction.Left:
-                        case NeighbourDirection.Direction.Right:
-                        case NeighbourDirection.Direction.Down:
+                        case NeighbourDirection.Direction.ZPos:
+                        case NeighbourDirection.Direction.XNeg:
+                        case NeighbourDirection.Direction.XPos:
+                        case NeighbourDirection.Direction.ZNeg:
                             elementState.ElementView.Animator.Animate(ElementAnimator.AnimatorTrigger.MoveTrigger, () =>
                             {
                                 // Passing false keeps the local transform, so the element takes
@@ -64,10 +64,10 @@ namespace Lorvezo.Microbiomes
                                 SetApplied();
                             });
                             break;
-                        case NeighbourDirection.Direction.TopRight:
-                        case NeighbourDirection.Direction.TopLeft:
-                        case NeighbourDirection.Direction.BottomRight:
-                        case NeighbourDirection.Direction.BottomLeft:
+                        case NeighbourDirection.Direction.XPosZPos:
+                        case NeighbourDirection.Direction.XNegZPos:
+                        case NeighbourDirection.Direction.XPosZNeg:
+                        case NeighbourDirection.Direction.XNegZNeg:
                             elementState.ElementView.Animator.Animate(ElementAnimator.AnimatorTrigger.MoveDiagonalTrigger,
                                 () =>
                                 {

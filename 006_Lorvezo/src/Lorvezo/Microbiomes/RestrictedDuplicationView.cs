@@ -58,10 +58,10 @@ namespace Lorvezo.Microbiomes
                 {
                     switch (toDir)
                     {
-                        case NeighbourDirection.Direction.Up:
-                        case NeighbourDirection.Direction.Left:
-                        case NeighbourDirection.Direction.Right:
-                        case NeighbourDirection.Direction.Down:
+                        case NeighbourDirection.Direction.ZPos:
+                        case NeighbourDirection.Direction.XNeg:
+                        case NeighbourDirection.Direction.XPos:
+                        case NeighbourDirection.Direction.ZNeg:
                             // The newborn animation starts in the first callback, partway through
                             // the divide animation; SetApplied waits for the second callback at
                             // the end.
@@ -71,10 +71,10 @@ namespace Lorvezo.Microbiomes
                                 duplicationState.NewElementState.ElementView.AnimateNewborn(toDir.Value, false);
                             }, SetApplied);
                             break;
-                        case NeighbourDirection.Direction.TopRight:
-                        case NeighbourDirection.Direction.TopLeft:
-                        case NeighbourDirection.Direction.BottomRight:
-                        case NeighbourDirection.Direction.BottomLeft:
+                        case NeighbourDirection.Direction.XPosZPos:
+                        case NeighbourDirection.Direction.XNegZPos:
+                        case NeighbourDirection.Direction.XPosZNeg:
+                        case NeighbourDirection.Direction.XNegZNeg:
                             elementState.ElementView.Animator.Animate(ElementAnimator.AnimatorTrigger.DivideDiagonalTrigger,
                                 () =>
                                 {

@@ -240,7 +240,7 @@ namespace Lorvezo.Microbiomes
 			// Advanced after showing, so the next click moves on to the following item.
 			stateToShowInfoForIndex = stateToShowInfoForIndex + 1;
 			
-			waitForDeselectRoutine = StartCoroutine(ClickUtils.WaitUntilNextClick(Deselected));
+			waitForDeselectRoutine = StartCoroutine(ClickUtils.WaitUntilNextClick((Action<Vector2>)Deselected));
 			
 			OnSelectedE?.Invoke();
 		}
@@ -269,7 +269,7 @@ namespace Lorvezo.Microbiomes
 				
 				if (contains)
 				{
-					waitForDeselectRoutine = StartCoroutine(ClickUtils.WaitUntilNextClick(Deselected));
+					waitForDeselectRoutine = StartCoroutine(ClickUtils.WaitUntilNextClick((Action<Vector2>)Deselected));
 				}
 				else
 				{
@@ -444,9 +444,9 @@ namespace Lorvezo.Microbiomes
 
 				foreach (var fragmentOnTileView in tileView.fragmentsForInitialState)
 				{
-					if (CanPlaceFragment(fragmentOnTileView.PrefabForInitialState))
+					if (CanPlaceFragment((FragmentView)fragmentOnTileView.PrefabForInitialState))
 					{
-						var fs = fragmentOnTileView.SpawnInitialState(this, SpawnType.DesignTime);
+						var fs = (FragmentView.FragmentState)fragmentOnTileView.SpawnInitialState(this, SpawnType.DesignTime);
 
 						if (levelState != null)
 							fs.ApplySpawn();

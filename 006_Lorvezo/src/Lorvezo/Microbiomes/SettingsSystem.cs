@@ -1,0 +1,23 @@
+using Lorvezo.Internal.NonNull;
+using Lorvezo.Localisation;
+using Lorvezo.Persistence;
+using UnityEngine;
+
+namespace Lorvezo.Microbiomes
+{
+    [CreateAssetMenu(menuName = "Lorvezo/Microbiomes/Systems/SettingsSystem", fileName = "SettingsSystem")]
+    public class SettingsSystem : PersistenceInformationContainer<SettingsSystemPI>
+    {
+        [SerializeField, NonNull]
+        private SharedLocaliser localiser;
+
+        /// <summary>
+        /// Keeps the active language as the player's choice.
+        /// </summary>
+        public void LanguageConfirmed()
+        {
+            PersistenceInformation.LanguageId = localiser.ActiveLocalisation.ID;
+            SavePersistenceInformation();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Input System's enhanced touch API: the stand-in has no touchscreen, so no touch is active.
+using System.Collections.Generic;
+
+namespace UnityEngine.InputSystem.EnhancedTouch
+{
+    public struct Touch
+    {
+        public static IReadOnlyList<Touch> activeTouches { get; } = new Touch[0];
+
+        public TouchPhase phase { get; set; }
+        public Vector2 screenPosition { get; set; }
+    }
+
+    public static class EnhancedTouchSupport
+    {
+        public static bool enabled { get; private set; }
+
+        public static void Enable() => enabled = true;
+
+        public static void Disable() => enabled = false;
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for Unity's renderers, materials, text meshes, particles and audio: they hold the state
+// the code sets and reads; nothing is drawn or heard.
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode
+    {
+        Off,
+        On
+    }
+}
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        public Material(string name) => this.name = name;
+    }
+
+    public class Renderer : Component
+    {
+        [field: SerializeField] public bool enabled { get; set; } = true;
+        [field: SerializeField] public Material material { get; set; }
+        [field: SerializeField] public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        [field: SerializeField] public Sprite sprite { get; set; }
+        [field: SerializeField] public Color color { get; set; } = new Color(1f, 1f, 1f);
+    }
+
+    public class TextMesh : Component
+    {
+        [field: SerializeField] public string text { get; set; } = "";
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+
+        public void Stop() => isPlaying = false;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        /// <summary>How often it was played; there is no sound here.</summary>
+        public int playCount { get; private set; }
+        public bool isPlaying => playCount > 0;
+
+        public void Play() => playCount++;
+    }
+}
