@@ -29,6 +29,13 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject { get; set; }
 
+        private void OnEnable() => current = this;
+
+        private void OnDisable()
+        {
+            if (current == this) current = null;
+        }
+
         /// <summary>The active UI graphics whose screen rectangle holds the pointer, topmost (last drawn) first.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {

@@ -12,6 +12,7 @@ namespace UnityEngine
         /// <summary>The scene of a root object; null for a prefab asset. Children use their root's.</summary>
         internal SceneData ownScene;
         private bool active = true;
+        private readonly HashSet<Type> addingTypes = new HashSet<Type>();
 
         public GameObject() : this("New Game Object") { }
 
@@ -43,15 +44,18 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
+        /// <summary>Required components are added first; two that require each other are added once each.</summary>
         public Component AddComponent(Type componentType)
         {
+            addingTypes.Add(componentType);
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                 {
-                    if (required != null && GetComponent(required) == null) AddComponent(required);
+                    if (required != null && !addingTypes.Contains(required) && GetComponent(required) == null) AddComponent(required);
                 }
             }
+            addingTypes.Remove(componentType);
             return AddComponentInternal(componentType);
         }
 
