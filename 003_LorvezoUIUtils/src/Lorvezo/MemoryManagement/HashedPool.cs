@@ -7,13 +7,14 @@ namespace Lorvezo.MemoryManagement
 {
     /// <summary>
     /// Copies of templates under one parent, kept per template: a released copy is deactivated and
-    /// handed out again by the next Pop of its template.
+    /// handed out again, first released first, by the next Pop of its template, so a reload refills
+    /// the same copies in the same order.
     /// </summary>
     public class HashedPool<T> where T : Component
     {
         readonly Transform parent;
         readonly Dictionary<T, List<T>> live = new Dictionary<T, List<T>>();
-        readonly Dictionary<T, Stack<T>> released = new Dictionary<T, Stack<T>>();
+        readonly Dictionary<T, Queue<T>> released = new Dictionary<T, Queue<T>>();
 
         public HashedPool(Transform parent)
         {
@@ -25,7 +26,7 @@ namespace Lorvezo.MemoryManagement
         /// </summary>
         public T Pop(T template)
         {
-            var instance = Released(template).Count > 0 ? Released(template).Pop() : Object.Instantiate(template, parent);
+            var instance = Released(template).Count > 0 ? Released(template).Dequeue() : Object.Instantiate(template, parent);
             Live(template).Add(instance);
             return instance;
         }
@@ -40,7 +41,7 @@ namespace Lorvezo.MemoryManagement
             foreach (var instance in Live(template))
             {
                 instance.gameObject.SetActive(false);
-                Released(template).Push(instance);
+                Released(template).Enqueue(instance);
             }
 
             Live(template).Clear();
@@ -50,6 +51,6 @@ namespace Lorvezo.MemoryManagement
 
         List<T> Live(T template) => live.TryGetValue(template, out var list) ? list : live[template] = new List<T>();
 
-        Stack<T> Released(T template) => released.TryGetValue(template, out var stack) ? stack : released[template] = new Stack<T>();
+        Queue<T> Released(T template) => released.TryGetValue(template, out var queue) ? queue : released[template] = new Queue<T>();
     }
 }
