@@ -9,7 +9,10 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Runs on its owner's frames until its iterator ends or it is stopped.</summary>
+    /// <summary>
+    /// Runs on its owner's frames until its iterator ends or it is stopped. A nested iterator runs at
+    /// once; WaitUntil and WaitWhile are checked from the next frame on, after Update.
+    /// </summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
@@ -40,6 +43,7 @@ namespace UnityEngine
             switch (waitingFor)
             {
                 case WaitForSeconds _ when Time.time < resumeAt:
+                case CustomYieldInstruction instruction when instruction.keepWaiting:
                 case Coroutine other when !other.done:
                 case AsyncOperation operation when !operation.isDone:
                     return;
@@ -60,7 +64,7 @@ namespace UnityEngine
                     continue;
                 }
                 waitingFor = routine.Current;
-                if (waitingFor is IEnumerator nested)
+                if (waitingFor is IEnumerator nested && !(waitingFor is CustomYieldInstruction))
                 {
                     stack.Push(nested);
                     continue;
