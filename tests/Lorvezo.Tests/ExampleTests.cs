@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Lorvezo.Tests
+{
+    public class ExampleTests : EngineTest
+    {
+        private static string Play(string input)
+        {
+            var output = new StringWriter();
+            TextReader stdin = Console.In;
+            TextWriter stdout = Console.Out;
+            Console.SetIn(new StringReader(input));
+            Console.SetOut(output);
+            try
+            {
+                Example.Program.Main();
+            }
+            finally
+            {
+                Console.SetIn(stdin);
+                Console.SetOut(stdout);
+            }
+            return output.ToString();
+        }
+
+        [Fact]
+        public void AWholeGameIsWonByPlacingAnotherMuncherAndFinishing()
+        {
+            var screen = Play("drag muncher 1 1\ndrag muncher 0 1\nclick 2 2\nclick end\nclick finish\nquit\n");
+
+            Assert.Contains("[0,1 M2  ][1,1 .   ]", screen);
+            Assert.Contains("Stock: Muncher 1, Sugar 3", screen);
+            Assert.Contains("[0,1 M2  ][1,1 M2  ]", screen);
+            Assert.Contains("Turn 2, turns left: 3", screen);
+            Assert.Contains("3/3 (met)", screen);
+            Assert.Equal(2, screen.Split("The level is won!").Length - 1);
+            Assert.DoesNotContain("Exception", screen);
+        }
+
+        [Fact]
+        public void TheLevelIsLostWhenTheDeadlinePassesAndBadInputIsRefused()
+        {
+            var screen = Play("click speed\nclick end\nclick end\nclick end\nclick end\nwave\ndrag rock 1 1\n");
+
+            Assert.Contains("speed x2", screen);
+            Assert.Contains("Turn 5, turns left: 0", screen);
+            Assert.Contains("(missed)", screen);
+            Assert.Contains("The level is lost.", screen);
+            Assert.Equal(3, screen.Split("Commands:").Length - 1);
+        }
+    }
+}
