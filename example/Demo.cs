@@ -1,4 +1,6 @@
+using System.Linq;
 using Lorvezo.Microbiomes;
+using UnityEngine;
 using static Example.Prefabs;
 
 namespace Example
@@ -9,6 +11,9 @@ namespace Example
     /// </summary>
     public static class Demo
     {
+        private static ElementViewAbilityEntry Ability(string descriptionId) =>
+            Serialized.Set(new ElementViewAbilityEntry(), "descriptionId", descriptionId);
+
         public static Level Create()
         {
             var level = new Level(4, 3);
@@ -18,6 +23,7 @@ namespace Example
                 Ability<PlaceableSeekingMovementView>(1, ("range", 1), ("placeableTypeToSeek", PlaceableTypes.Fragments), ("fragmentPrefabToSeek", sugar)),
                 Ability<RestrictedDuplicationView>(2, ("fragmentPrefabsToDuplicateAfter", new System.Collections.Generic.List<FragmentView> { sugar })),
                 Ability<StarvingView>(3, ("starvesAfterNTurns", 2)));
+            Serialized.Set(muncher, "descriptions", new[] { "ability.eat", "ability.seek", "ability.divide", "ability.starve" }.Select(Ability).ToList());
             return level
                 .PlaceAtDesignTime(3, 2, sugar)
                 .PlaceAtDesignTime(3, 0, sugar)

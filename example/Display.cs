@@ -40,6 +40,12 @@ namespace Example
                 text.AppendLine($"Goal: {goal.Definition.Type} {goal.Definition.Prefab.name}{deadline}:{progress} ({status})");
             }
             text.AppendLine($"Finish button: {(level.FinishButton.interactable ? "ready" : "not yet")}");
+            if (level.InfoPanel.GetComponentInChildren<Lorvezo.Panels.Panel>().IsOpen)
+            {
+                var name = level.InfoPanel.transform.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text;
+                var abilities = level.InfoPanel.PublicIter.Select(row => row.GetComponent<TMPro.TextMeshProUGUI>().text);
+                text.AppendLine($"Info: {name}: {string.Join("; ", abilities)}");
+            }
             return text.ToString();
         }
     }

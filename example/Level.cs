@@ -53,6 +53,7 @@ namespace Example
         public Button FinishButton { get; private set; }
         public SpeedButton SpeedButton { get; private set; }
         public TextMeshProUGUI TurnsLeft { get; private set; }
+        public HUDInfoPanel InfoPanel { get; private set; }
 
         public Level(int width, int depth)
         {
@@ -142,6 +143,7 @@ namespace Example
             BuildStock(hud, onActiveStateChanged);
             BuildTurnCounter(hud, onActiveStateChanged);
             BuildFinish(hud, onActiveStateChanged);
+            BuildInfoPanel(hud);
 
             TurnButton = Prefabs.Child(hud, "EndTurnButton").AddComponent<Button>();
             TurnButton.onClick.AddListener(StateManager.ExecuteTurn);
@@ -218,9 +220,7 @@ namespace Example
             var template = Prefabs.Child(container, "StockButton");
             template.AddComponent<RectTransform>();
             var button = template.AddComponent<AvailableElementButton>();
-            var label = template.AddComponent<LocalisedTmpText>();
-            Serialized.Set(label, "localiser", Localiser);
-            Serialized.Set(label, "textField", template.AddComponent<TextMeshProUGUI>());
+            var label = Label(template);
             var drag = template.AddComponent<DragPlaceableForPlacing>();
             Serialized.Set(drag, "availableElementButton", button);
             Serialized.Set(drag, "stateManager", StateManager);
@@ -284,6 +284,38 @@ namespace Example
             Serialized.Set(counter, "turnPanel", Panel(counter.gameObject, "TurnPanel"));
             Serialized.Set(counter, "medalPanel", Panel(counter.gameObject, "MedalPanel"));
             onActiveStateChanged.AddListener(counter.Reload);
+        }
+
+        private LocalisedTmpText Label(GameObject on)
+        {
+            var label = on.AddComponent<LocalisedTmpText>();
+            Serialized.Set(label, "localiser", Localiser);
+            Serialized.Set(label, "textField", on.AddComponent<TextMeshProUGUI>());
+            return label;
+        }
+
+        /// <summary>The info panel in the screen's top right corner, listing the selected piece's abilities.</summary>
+        private void BuildInfoPanel(GameObject hud)
+        {
+            var panelObject = Prefabs.Child(hud, "InfoPanel");
+            var rect = panelObject.AddComponent<RectTransform>();
+            rect.localPosition = new Vector3(1700f, 800f, 0f);
+            rect.sizeDelta = new Vector2(400f, 500f);
+            InfoPanel = panelObject.AddComponent<HUDInfoPanel>();
+            var panel = Panel(panelObject, "Panel");
+            var rows = panel.transform.GetChild(0).gameObject;
+            var template = Prefabs.Child(rows, "AbilityRow").AddComponent<InfoPanelAbilityTemplate>();
+            Serialized.Set(template, "iconPanel", Panel(template.gameObject, "IconPanel"));
+            Serialized.Set(template, "image", template.gameObject.AddComponent<Image>());
+            Serialized.Set(template, "textPanel", Panel(template.gameObject, "TextPanel"));
+            Serialized.Set(template, "localisedTmpText", Label(template.gameObject));
+            Serialized.Set(template, "highlight", Panel(template.gameObject, "Highlight"));
+            Serialized.Set(InfoPanel, "template", template);
+            Serialized.Set(InfoPanel, "container", rows.AddComponent<RectTransform>());
+            Serialized.Set(InfoPanel, "panel", panel);
+            Serialized.Set(InfoPanel, "sharedPlaceableForInfo", Prefabs.SharedPlaceableForInfo);
+            Serialized.Set(InfoPanel, "iconImage", panelObject.AddComponent<Image>());
+            Serialized.Set(InfoPanel, "nameText", Label(Prefabs.Child(panelObject, "Name")));
         }
 
         private void BuildFinish(GameObject hud, UnityEngine.Events.UnityEvent onActiveStateChanged)

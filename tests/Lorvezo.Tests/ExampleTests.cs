@@ -28,8 +28,9 @@ namespace Lorvezo.Tests
         [Fact]
         public void AWholeGameIsWonByPlacingAnotherMuncherAndFinishing()
         {
-            var screen = Play("drag muncher 1 1\ndrag muncher 0 1\nclick 2 2\nclick end\nclick finish\nquit\n");
+            var screen = Play("click 0 1\ndrag muncher 1 1\ndrag muncher 0 1\nclick 2 2\nclick end\nclick finish\nquit\n");
 
+            Assert.Contains("Info: Mampfer: Frisst Zucker in der Nähe; Geht zum Zucker", screen);
             Assert.Contains("[0,1 M2  ][1,1 .   ]", screen);
             Assert.Contains("Stock: Muncher 1, Sugar 3", screen);
             Assert.Contains("[0,1 M2  ][1,1 M2  ]", screen);

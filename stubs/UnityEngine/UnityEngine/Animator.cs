@@ -160,7 +160,14 @@ namespace UnityEngine
                 var method = behaviour.GetType().GetMethod(animationEvent.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (method == null) continue;
                 received = true;
-                method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new object[] { animationEvent.stringParameter });
+                try
+                {
+                    method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new object[] { animationEvent.stringParameter });
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
             }
             if (!received) Debug.LogError($"'{name}' AnimationEvent '{animationEvent.functionName}' has no receiver!");
         }

@@ -57,7 +57,19 @@ namespace UnityEngine
             while (!done)
             {
                 var routine = stack.Peek();
-                if (!routine.MoveNext())
+                bool more;
+                try
+                {
+                    more = routine.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    // As in Unity: the exception is logged and the coroutine ends.
+                    Debug.LogException(e);
+                    Stop();
+                    return;
+                }
+                if (!more)
                 {
                     stack.Pop();
                     if (stack.Count == 0) Stop();
