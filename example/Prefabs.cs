@@ -49,6 +49,32 @@ namespace Example
 
         private static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
 
+        /// <summary>
+        /// Gives each empty serialized reference to a scene component its own child object with that
+        /// component, wired the same way in turn: a panel gets its content, a localised text its
+        /// localiser. Assets and settings are left for the caller.
+        /// </summary>
+        public static T Wire<T>(T component, Lorvezo.Localisation.SharedLocaliser localiser) where T : Component
+        {
+            for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (!typeof(Component).IsAssignableFrom(field.FieldType) || field.GetValue(component) is UnityEngine.Object set && set != null) continue;
+                    var childType = field.FieldType == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : field.FieldType;
+                    var child = Child(component.gameObject, field.Name);
+                    child.SetActive(false);
+                    var part = child.AddComponent(childType);
+                    if (part is Lorvezo.Panels.Panel) Serialized.Set(part, "content", Child(child, "Content", false));
+                    if (part is Lorvezo.Localisation.LocalisedTmpText) Serialized.Set(part, "localiser", localiser);
+                    if (part is MonoBehaviour && !(part is Lorvezo.Panels.Panel)) Wire(part, localiser);
+                    child.SetActive(true);
+                    field.SetValue(component, part);
+                }
+            }
+            return component;
+        }
+
         public FragmentView Fragment(string name, string textId)
         {
             var fragment = Prefab<FragmentView>(name);

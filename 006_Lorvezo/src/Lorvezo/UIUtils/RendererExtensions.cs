@@ -20,9 +20,9 @@ namespace Lorvezo.UIUtils
             var visibleCorners = 0;
             for (var i = 0; i < objectCorners.Length; i++)
             {
-                // Each corner is divided by the canvas scale, or by 1 when there is no canvas,
-                // before it is tested against the screen rectangle.
-                var tempScreenPoint = camera.WorldToViewportPoint(objectCorners[i]) / (canvas?.scaleFactor ?? 1);
+                // Each corner is projected to screen pixels and divided by the canvas scale, or by 1
+                // when there is no canvas, before it is tested against the screen rectangle.
+                var tempScreenPoint = camera.WorldToScreenPoint(objectCorners[i]) / (canvas?.scaleFactor ?? 1);
                 if (screenBounds.Contains(tempScreenPoint))
                 {
                     visibleCorners++;
