@@ -54,6 +54,7 @@ namespace Example
         public SpeedButton SpeedButton { get; private set; }
         public TextMeshProUGUI TurnsLeft { get; private set; }
         public HUDInfoPanel InfoPanel { get; private set; }
+        public CameraController CameraController { get; private set; }
 
         public Level(int width, int depth)
         {
@@ -120,10 +121,15 @@ namespace Example
             var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             camera.transform.position = new Vector3((Width - 1) / 2f, 10f, (Depth - 1) / 2f);
             camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            CameraController = camera.gameObject.AddComponent<CameraController>();
+            Serialized.Set(CameraController, "cam", camera);
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
             StateManager = new GameObject("StateManager").AddComponent<StateManager>();
             var levelView = new GameObject("Board").AddComponent<LevelView>();
+            var ground = levelView.gameObject.AddComponent<BoxCollider>();
+            ground.center = new Vector3((Width - 1) / 2f, 0f, (Depth - 1) / 2f);
+            ground.size = new Vector3(Width, 0.1f, Depth);
             BuildTiles(levelView);
             Serialized.Set(levelView, "availableElements", stock);
             Serialized.Set(levelView, "goals", goals);
@@ -259,10 +265,11 @@ namespace Example
             Serialized.Set(particles, "availableElementsController", Stock);
         }
 
-        private Panel Panel(GameObject parent, string name)
+        public static Panel Panel(GameObject parent, string name)
         {
-            var panel = Prefabs.Child(parent, name).AddComponent<Panel>();
+            var panel = Prefabs.Child(parent, name, false).AddComponent<Panel>();
             Serialized.Set(panel, "content", Prefabs.Child(panel.gameObject, "Content", false));
+            panel.gameObject.SetActive(true);
             return panel;
         }
 
