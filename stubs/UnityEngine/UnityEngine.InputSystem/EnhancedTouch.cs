@@ -13,10 +13,13 @@ namespace UnityEngine.InputSystem.EnhancedTouch
 
     public static class EnhancedTouchSupport
     {
-        public static bool enabled { get; private set; }
+        /// <summary>Touch support is always on here; there is no touchscreen.</summary>
+        public static void Enable()
+        {
+        }
 
-        public static void Enable() => enabled = true;
-
-        public static void Disable() => enabled = false;
+        public static void Disable()
+        {
+        }
     }
 }

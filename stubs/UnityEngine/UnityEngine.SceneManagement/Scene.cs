@@ -28,9 +28,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Null for an object that belongs to no scene (a prefab asset).</summary>
         public string name => data?.name;
         public bool isLoaded => data != null && data.isLoaded;
-        public bool IsValid() => data != null;
-
-        public GameObject[] GetRootGameObjects() => SceneManager.Roots(data).ToArray();
 
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;

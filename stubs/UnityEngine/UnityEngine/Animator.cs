@@ -101,7 +101,6 @@ namespace UnityEngine
         /// <summary>A set trigger reads as true until it is reset or consumed.</summary>
         public bool GetBool(string name) => values.TryGetValue(StringToHash(name), out var value) && (bool)value;
         public int GetInteger(string name) => values.TryGetValue(StringToHash(name), out var value) ? (int)value : 0;
-        public float GetFloat(string name) => values.TryGetValue(StringToHash(name), out var value) ? (float)value : 0f;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

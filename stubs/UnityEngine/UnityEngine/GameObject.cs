@@ -78,37 +78,13 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(components.OfType<T>());
-        }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         /// <summary>This object first, then its children depth first; inactive objects only when asked.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Subtree(includeInactive).SelectMany(g => g.components.OfType<T>()).ToArray();
-
-        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy) result.AddRange(t.gameObject.components.OfType<T>());
-            }
-            return result.ToArray();
-        }
 
         internal IEnumerable<GameObject> Subtree(bool includeInactive = true)
         {

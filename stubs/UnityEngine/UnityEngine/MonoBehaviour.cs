@@ -28,11 +28,7 @@ namespace UnityEngine
             if (routine != null) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.coroutines.FindAll(c => c.owner == this && c.Runs(routine)).ForEach(c => c.Stop());
-
         public void StopAllCoroutines() => EngineLoop.coroutines.FindAll(c => c.owner == this).ForEach(c => c.Stop());
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

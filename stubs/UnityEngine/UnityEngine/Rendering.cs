@@ -49,10 +49,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        /// <summary>How often it was played; there is no sound here.</summary>
-        public int playCount { get; private set; }
-        public bool isPlaying => playCount > 0;
+        /// <summary>There is no sound here: playing only marks it as played.</summary>
+        public bool isPlaying { get; private set; }
 
-        public void Play() => playCount++;
+        public void Play() => isPlaying = true;
     }
 }
