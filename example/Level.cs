@@ -138,10 +138,8 @@ namespace Example
             Serialized.Set(StateManager, "levelView", levelView);
             Serialized.Set(StateManager, "tutorialSystem", TutorialSystem);
             Serialized.Set(StateManager, "tutorialStepCompleted", TutorialStepCompleted);
-            foreach (var state in new[] { "placement", "tutorial", "production", "movement", "consumption", "cellDivision", "death" })
-            {
-                Serialized.Set(StateManager, state, GetType().GetField(char.ToUpper(state[0]) + state.Substring(1)).GetValue(this));
-            }
+            var states = new[] { ("placement", Placement), ("tutorial", Tutorial), ("production", Production), ("movement", Movement), ("consumption", Consumption), ("cellDivision", CellDivision), ("death", Death) };
+            foreach (var (field, state) in states) Serialized.Set(StateManager, field, state);
             Serialized.Set(StateManager, "onActiveStateChanged", onActiveStateChanged);
 
             var hud = new GameObject("HUD", typeof(RectTransform));
