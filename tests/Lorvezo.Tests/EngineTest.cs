@@ -39,12 +39,7 @@ namespace Lorvezo.Tests
             return component;
         }
 
-        protected static T Asset<T>(string name) where T : ScriptableObject
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            asset.name = name;
-            return asset;
-        }
+        protected static T Asset<T>(string name) where T : ScriptableObject => Example.Prefabs.Asset<T>(name);
 
         public virtual void Dispose()
         {
