@@ -80,8 +80,14 @@ namespace Example
             return true;
         }
 
-        /// <summary>Runs frames until the player's turn is back and every piece has settled.</summary>
-        public void RunUntilWaiting() =>
+        /// <summary>
+        /// Runs frames until the player's turn is back and every piece has settled, then one more
+        /// for what waits on that (the prediction for a piece just placed).
+        /// </summary>
+        public void RunUntilWaiting()
+        {
             EngineLoop.FramesUntil(() => (level.Placement.IsActive || level.Tutorial.IsActive) && level.StateManager.ActiveState.Applied);
+            EngineLoop.Frame();
+        }
     }
 }

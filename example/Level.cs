@@ -193,6 +193,7 @@ namespace Example
                 Serialized.Set(tile, "highlighter", Prefabs.Child(tile.gameObject, "Highlighter", false));
                 Serialized.Set(tile, "playClick", PlayClick);
                 Serialized.Set(tile, "oxygenPrefab", Prefabs.Oxygen);
+                Serialized.Set(tile, "gasWalls", Directions.Take(4).Select(d => Wall(tile, d.direction)).ToList());
                 if (elements.TryGetValue((x, z), out var element)) Serialized.Set(tile, "elementForInitialState", DesignTimeCopy(element, tile));
                 if (fragments.TryGetValue((x, z), out var onTile)) Serialized.Set(tile, "fragmentsForInitialState", onTile.Select(f => DesignTimeCopy(f, tile)).ToList());
                 Tiles[x, z] = tile;
@@ -208,6 +209,10 @@ namespace Example
             }
             Serialized.Set(levelView, "tiles", Tiles.Cast<TileView>().ToList());
         }
+
+        /// <summary>The wall a tile shows on one side toward oxygen; on at design time.</summary>
+        private static GameObjectByDirection Wall(TileView tile, NeighbourDirection.Direction direction) =>
+            Serialized.Set(Serialized.Set(new GameObjectByDirection(), "direction", direction), "gameObject", Prefabs.Child(tile.gameObject, "Wall " + direction));
 
         /// <summary>A piece placed on a tile in the editor: a copy of its prefab that remembers the prefab.</summary>
         private static T DesignTimeCopy<T>(T prefab, TileView tile) where T : PlaceableObject

@@ -87,21 +87,17 @@ namespace Lorvezo.Tests.Microbiomes
         }
 
         [Fact]
-        public void TilesWithoutOxygenShowItsAbsenceAndWallsTowardOxygen()
+        public void TilesWithoutOxygenShowItsAbsenceAndWallsTowardOxygenFromTheStart()
         {
             Level.PlaceAtDesignTime(1, 0, Level.Prefabs.Oxygen).Load();
-            var wall = Example.Prefabs.Child(Level.Tiles[0, 0].gameObject, "Wall");
-            var towardOxygen = new GameObjectByDirection();
-            Serialized.Set(towardOxygen, "direction", NeighbourDirection.Direction.XPos);
-            Serialized.Set(towardOxygen, "gameObject", wall);
-            Serialized.Set(Level.Tiles[0, 0], "gasWalls", ListOf(towardOxygen));
-
-            Level.Tiles[0, 0].UpdateFragmentVisualisation();
 
             Renderer Ground(int x, int z) => Level.Tiles[x, z].transform.Find("Ground").GetComponent<Renderer>();
             Assert.Equal("OxygenAbsent", Ground(0, 0).material.name);
             Assert.Equal("Ground", Ground(1, 0).material.name);
-            Assert.True(wall.activeSelf);
+            GameObject Wall(int x, string direction) => Level.Tiles[x, 0].transform.Find("Wall " + direction).gameObject;
+            Assert.True(Wall(0, "XPos").activeSelf);
+            Assert.False(Wall(0, "ZPos").activeSelf);
+            Assert.False(Wall(1, "XNeg").activeSelf);
         }
     }
 }

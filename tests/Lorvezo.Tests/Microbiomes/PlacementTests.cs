@@ -65,4 +65,27 @@ namespace Lorvezo.Tests.Microbiomes
             Assert.Equal(0, FragmentsAt(2, 2, Sugar));
         }
     }
+
+    public class DroppedProducerTests : GameTest
+    {
+        [Fact]
+        public void ADroppedProducerShowsItsIconsIndicatorsAndTheStockAtOnce()
+        {
+            var producer = Organism("Producer", Ability<CrossProductionView>(0, Set("fragmentToProduce", Sugar), Set("tilePrefabsToProduceOn", ListOf<TileView>()),
+                Set("requireFragmentPrefabToWork", Salt), Set("ghostMaterial", new Material("Ghost"))));
+            Level.PlaceAtDesignTime(2, 2, Salt).AddStock(producer, 2).Load();
+            Transform Part(int x, int z, string name) => TileAt(x, z).AnyElementState.ElementView.transform.Find(name);
+
+            Host.Drag("Producer", 0, 0);
+            Host.RunUntilWaiting();
+            Assert.True(Part(0, 0, "Health").Find("outOfOrderIcon").gameObject.activeSelf);
+            Assert.Equal("1", Level.Stock.Iterator.First().GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            Host.Drag("Producer", 2, 2);
+            Host.RunUntilWaiting();
+            Assert.False(Part(2, 2, "Health").Find("outOfOrderIcon").gameObject.activeSelf);
+            Assert.Equal(2, Part(2, 2, "Predictions").GetComponentsInChildren<SpriteRenderer>().Count(r => r.name.StartsWith("produceSugarIndicatorTemplate")));
+            Assert.Equal("0", Level.Stock.Iterator.First().GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+    }
 }

@@ -23,8 +23,12 @@ namespace Lorvezo.Tests.Microbiomes
 
         private static Panel NewPanel(string name) => Level.Panel(new GameObject(name + "Holder"), name);
 
-        private static void Click(Component target) =>
+        /// <summary>A click on the target, then the frame on which a completed step re-enters the player's turn.</summary>
+        private static void Click(Component target)
+        {
             ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineLoop.Frame();
+        }
 
         private T With<T>(System.Action<T> configure) where T : Component => Spawn<T>(c =>
         {
@@ -67,6 +71,39 @@ namespace Lorvezo.Tests.Microbiomes
         }
 
         [Fact]
+        public void AChainOfContinueButtonStepsIsWalkedToItsEndByClicks()
+        {
+            var steps = new[] { Step.Camera_0, Step.Camera_1, Step.Camera_2 };
+            var buttons = steps.Select(s => new GameObject("Continue " + s).AddComponent<Button>()).ToList();
+            var screen = With<LevelTutorialMaskedScreen>(s =>
+            {
+                Serialized.Set(s, "tutorialPanelScreen", NewPanel("Mask"));
+                Serialized.Set(s, "configurations", steps.Select((step, i) =>
+                {
+                    var config = new TutorialMaskedScreenConfiguration();
+                    Serialized.Set(config, "step", step);
+                    Serialized.Set(config, "continueButton", buttons[i]);
+                    config.PanelsToOpen.Add(NewPanel("Explained " + step));
+                    return config;
+                }).ToList());
+            });
+            var onEnter = new UnityEngine.Events.UnityEvent();
+            onEnter.AddListener(screen.Reload);
+            Spawn<Lorvezo.FiniteState.FiniteStatesEvents>(e =>
+            {
+                Serialized.Set(e, "states", new[] { Level.Tutorial });
+                Serialized.Set(e, "onEnterState", onEnter);
+            });
+            screen.Reload();
+
+            buttons.ForEach(Click);
+
+            Assert.Equal(new[] { Step.Camera_1, Step.Camera_2, Step.None }, Steps);
+            Assert.True(Level.Placement.IsActive);
+            Assert.DoesNotContain(Logs, l => l.type == LogType.Warning);
+        }
+
+        [Fact]
         public void ButtonsAndPanelsFollowTheStatesAndTheirTutorialSteps()
         {
             var button = new GameObject("Button").AddComponent<Button>();
@@ -88,7 +125,7 @@ namespace Lorvezo.Tests.Microbiomes
             Assert.False(button.interactable);
             Assert.False(panel.IsOpen);
 
-            System.CompletedStep();
+            CompleteStep();
             Assert.True(button.interactable);
             Assert.True(panel.IsOpen);
             Click(button);
@@ -96,7 +133,7 @@ namespace Lorvezo.Tests.Microbiomes
             Assert.False(button.interactable);
             Assert.False(panel.IsOpen);
 
-            System.CompletedStep();
+            CompleteStep();
             Assert.True(button.interactable);
             Assert.True(panel.IsOpen);
         }
@@ -195,15 +232,15 @@ namespace Lorvezo.Tests.Microbiomes
             EngineLoop.Frame();
             Assert.False(camera.Zoomable);
 
-            System.CompletedStep();
+            CompleteStep();
             Assert.True(camera.Zoomable);
             Assert.False(camera.Draggable);
             UnityEngine.InputSystem.Mouse.current.Scroll(new Vector2(0, -1));
-            EngineLoop.Frame();
+            EngineLoop.Frames(2);
             Assert.Equal(new[] { Step.Camera_1, Step.Camera_2 }, Steps);
             Assert.False(camera.Zoomable);
 
-            System.CompletedStep();
+            CompleteStep();
             Assert.True(camera.Zoomable && camera.Draggable);
         }
     }

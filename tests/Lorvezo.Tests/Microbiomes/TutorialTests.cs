@@ -28,6 +28,13 @@ namespace Lorvezo.Tests.Microbiomes
 
         protected TutorialSystem System => Level.TutorialSystem;
 
+        /// <summary>Completes the current step and runs the frame on which the player's turn is entered again.</summary>
+        protected void CompleteStep()
+        {
+            System.CompletedStep();
+            EngineLoop.Frame();
+        }
+
         public override void Dispose()
         {
             Directory.Delete(folder, true);
@@ -48,16 +55,33 @@ namespace Lorvezo.Tests.Microbiomes
             Assert.True(Level.Tutorial.IsActive);
             Assert.False(Completed);
 
-            System.CompletedStep();
-            System.CompletedStep();
+            CompleteStep();
+            CompleteStep();
             Assert.True(Level.Tutorial.IsActive);
-            System.CompletedStep();
+            CompleteStep();
 
             Assert.Equal(new[] { Step.Camera_1, Step.Camera_2, Step.None }, Steps);
             Assert.True(Level.Placement.IsActive);
             Assert.False(Level.Tutorial.IsActive);
             Assert.True(Completed);
             Assert.Equal(new[] { Tutorial.Camera }, System.PersistenceInformation.CompletedTutorials);
+        }
+
+        [Fact]
+        public void ALevelLoadedAgainGatesItsControlsAsOnAFirstStart()
+        {
+            Level.AddStock(Sugar, 1).Load();
+            CompleteStep();
+            CompleteStep();
+            CompleteStep();
+            Assert.True(Level.Placement.IsActive);
+
+            System.ResetCurrentTutorial();
+            Level.Load();
+
+            Assert.True(Level.Tutorial.IsActive);
+            Assert.False(Level.Placement.IsActive);
+            Assert.False(Level.Stock.Iterator.Single().GetComponent<UnityEngine.UI.Button>().interactable);
         }
 
         [Fact]

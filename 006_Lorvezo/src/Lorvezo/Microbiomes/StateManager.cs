@@ -36,7 +36,6 @@ namespace Lorvezo.Microbiomes
         [SerializeField] private UnityEvent onActiveStateChanged;
 
         [NonSerialized] private State playersTurnState;
-        [NonSerialized] private bool executingTurn;
 
         public LevelView.LevelState ActiveState { get; private set; }
 
@@ -51,10 +50,24 @@ namespace Lorvezo.Microbiomes
 
         private void OnEnable() => tutorialStepCompleted.AddListener(OnTutorialStepCompleted);
 
-        private void OnDisable() => tutorialStepCompleted.RemoveListener(OnTutorialStepCompleted);
+        /// <summary>
+        /// Leaves the player's turn it entered, so a level loaded again starts clean.
+        /// </summary>
+        private void OnDisable()
+        {
+            tutorialStepCompleted.RemoveListener(OnTutorialStepCompleted);
+            if (playersTurnState != null)
+            {
+                ExitPlayersTurn();
+            }
+        }
 
+        /// <summary>
+        /// Builds the level state a frame later, once the scene's views have run their Start.
+        /// </summary>
         private IEnumerator Start()
         {
+            yield return null;
             ActiveState = levelView.InitialState();
             tutorialSystem.InitializeLevel();
             onLevelInitialized.Invoke();
@@ -91,9 +104,18 @@ namespace Lorvezo.Microbiomes
             (AvailableElementState.Prefab.SpawnInitialState(tileState, SpawnType.Placement) as FragmentView.FragmentState)?.ApplySpawn();
             AvailableElementState.PlacedOne();
             ActiveState.Apply();
-            Predict();
             onActiveStateChanged.Invoke();
+            StartCoroutine(PredictWhenApplied());
             return true;
+        }
+
+        /// <summary>
+        /// Predicts once the placed piece is applied, so its views have run their Start.
+        /// </summary>
+        private IEnumerator PredictWhenApplied()
+        {
+            yield return new WaitUntil(() => ActiveState.Applied);
+            Predict();
         }
 
         /// <summary>
@@ -101,7 +123,7 @@ namespace Lorvezo.Microbiomes
         /// </summary>
         public void ExecuteTurn()
         {
-            if (playersTurnState == null || executingTurn)
+            if (playersTurnState == null)
             {
                 return;
             }
@@ -111,7 +133,6 @@ namespace Lorvezo.Microbiomes
 
         private IEnumerator RunTurn()
         {
-            executingTurn = true;
             ExitPlayersTurn();
             yield return RunPhase(production, ActiveState.ExecuteProductionPhaseLogic);
             yield return RunPhase(movement, ActiveState.ExecuteMovementPhaseLogic);
@@ -129,7 +150,6 @@ namespace Lorvezo.Microbiomes
             ActiveState.Apply();
             yield return new WaitUntil(() => ActiveState.Applied);
             Predict();
-            executingTurn = false;
             EnterPlayersTurn();
         }
 
@@ -171,14 +191,17 @@ namespace Lorvezo.Microbiomes
         }
 
         /// <summary>
-        /// A completed tutorial step re-enters the player's turn, so components gated by the step
-        /// reload.
+        /// A completed tutorial step re-enters the player's turn on the next frame, so components
+        /// gated by the step reload after whoever completed it is done.
         /// </summary>
-        private void OnTutorialStepCompleted()
+        private void OnTutorialStepCompleted() => StartCoroutine(ReenterPlayersTurn());
+
+        private IEnumerator ReenterPlayersTurn()
         {
+            yield return null;
             if (playersTurnState == null)
             {
-                return;
+                yield break;
             }
 
             ExitPlayersTurn();
