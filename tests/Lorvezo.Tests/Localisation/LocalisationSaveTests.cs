@@ -44,6 +44,27 @@ namespace Lorvezo.Tests.Localisation
         }
 
         [Fact]
+        public void TheGamesLocaliserSavesEveryLanguageAndItsComments()
+        {
+            var shipped = Path.Combine(System.AppContext.BaseDirectory, "Assets", "localisation");
+            foreach (var file in Directory.GetFiles(shipped, "*.json", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine("Assets", "localisation", Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+                File.SetLastWriteTimeUtc(copy, new System.DateTime(2000, 1, 1));
+            }
+            var localiser = EngineLoop.LoadAsset<SharedLocaliser>(l => l.Load());
+
+            localiser.Save();
+
+            Assert.Equal(new[] { "de-CH", "en" }, localiser.Localisations.Select(l => l.ID));
+            var written = Directory.GetFiles(Path.Combine("Assets", "localisation"), "*.json", SearchOption.AllDirectories);
+            Assert.Contains(written, f => f.Contains("comments"));
+            Assert.All(written, f => Assert.True(File.GetLastWriteTimeUtc(f).Year > 2000, f));
+        }
+
+        [Fact]
         public void SaveIsRefusedOutsideTheEditor()
         {
             Application.isEditor = false;

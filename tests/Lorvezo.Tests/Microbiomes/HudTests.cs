@@ -149,7 +149,7 @@ namespace Lorvezo.Tests.Microbiomes
                 s.name = "SettingsSystem";
                 Serialized.Set(s, "localiser", Level.Localiser);
             });
-            var sprites = EngineLoop.LoadAsset<SpriteAssetProvider>(p => Serialized.Set(p, "sprites", ListOf(new Sprite(""))));
+            var sprites = EngineLoop.LoadAsset<SpriteAssetProvider>(p => Serialized.Set(p, "sprites", ListOf(new Sprite("flag-de-CH"), new Sprite("flag-en"))));
             var template = Wired<LanguageButtonTemplate>(t =>
             {
                 Serialized.Set(t, "sharedLocaliser", Level.Localiser);
@@ -171,6 +171,20 @@ namespace Lorvezo.Tests.Microbiomes
 
             Assert.Equal("en", Level.Localiser.ActiveLocalisation.ID);
             Assert.Contains("\"languageId\": \"en\"", File.ReadAllText(Path.Combine(folder, "SettingsSystem.json")));
+            Assert.Empty(Errors());
+
+            EngineLoop.Reset();
+            Application.persistentDataPath = folder;
+            var nextStart = new Level(3, 3);
+            EngineLoop.LoadAsset<SettingsSystem>(s =>
+            {
+                s.name = "SettingsSystem";
+                Serialized.Set(s, "localiser", nextStart.Localiser);
+            });
+            nextStart.PlaceAtDesignTime(1, 1, nextStart.Prefabs.Fragment("Sugar", "fragment.sugar")).Load();
+            new Host(nextStart).Click(1, 1);
+            Assert.Equal("en", nextStart.Localiser.ActiveLocalisation.ID);
+            Assert.Equal("Sugar", nextStart.InfoPanel.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
             Directory.Delete(folder, true);
         }
     }

@@ -12,6 +12,11 @@ namespace Lorvezo.Microbiomes
         private SharedLocaliser localiser;
 
         /// <summary>
+        /// Makes the kept language active again when the asset is loaded.
+        /// </summary>
+        private void OnEnable() => localiser.SetActiveLocalisation(PersistenceInformation.LanguageId);
+
+        /// <summary>
         /// Keeps the active language as the player's choice.
         /// </summary>
         public void LanguageConfirmed()
