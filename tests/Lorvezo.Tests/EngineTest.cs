@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,6 +38,14 @@ namespace Lorvezo.Tests
             configure?.Invoke(component);
             gameObject.SetActive(true);
             return component;
+        }
+
+        /// <summary>A UnityEvent that adds what to heard each time it is raised.</summary>
+        protected static UnityEvent Recording(List<string> heard, string what)
+        {
+            var unityEvent = new UnityEvent();
+            unityEvent.AddListener(() => heard.Add(what));
+            return unityEvent;
         }
 
         protected static T Asset<T>(string name) where T : ScriptableObject => Example.Prefabs.Asset<T>(name);

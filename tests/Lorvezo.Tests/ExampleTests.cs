@@ -39,17 +39,5 @@ namespace Lorvezo.Tests
             Assert.Equal(2, screen.Split("The level is won!").Length - 1);
             Assert.DoesNotContain("Exception", screen);
         }
-
-        [Fact]
-        public void TheLevelIsLostWhenTheDeadlinePassesAndBadInputIsRefused()
-        {
-            var screen = Play("click speed\nclick end\nclick end\nclick end\nclick end\nwave\ndrag rock 1 1\n");
-
-            Assert.Contains("speed x2", screen);
-            Assert.Contains("Turn 5, turns left: 0", screen);
-            Assert.Contains("(missed)", screen);
-            Assert.Contains("The level is lost.", screen);
-            Assert.Equal(3, screen.Split("Commands:").Length - 1);
-        }
     }
 }

@@ -10,10 +10,7 @@ namespace UnityEngine.InputSystem
     {
         None,
         Began,
-        Moved,
-        Ended,
-        Canceled,
-        Stationary
+        Ended
     }
 
     public class ButtonControl

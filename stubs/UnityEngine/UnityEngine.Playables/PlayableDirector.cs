@@ -21,7 +21,5 @@ namespace UnityEngine.Playables
             state = PlayState.Playing;
             played?.Invoke(this);
         }
-
-        public void Stop() => state = PlayState.Paused;
     }
 }

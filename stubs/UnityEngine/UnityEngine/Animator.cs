@@ -1,6 +1,5 @@
 // Stand-in for Unity's Animator and its controller: named parameters, a looping default clip, and
 // clips played by triggers whose AnimationEvents are sent to the components of the animator's object.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -82,11 +81,8 @@ namespace UnityEngine
         public static int StringToHash(string name) => name.GetHashCode();
 
         public void SetBool(string name, bool value) => Set(StringToHash(name), value, name);
-        public void SetBool(int id, bool value) => Set(id, value, id.ToString());
         public void SetInteger(string name, int value) => Set(StringToHash(name), value, name);
-        public void SetInteger(int id, int value) => Set(id, value, id.ToString());
         public void SetFloat(string name, float value) => Set(StringToHash(name), value, name);
-        public void SetFloat(int id, float value) => Set(id, value, id.ToString());
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void ResetTrigger(string name) => Set(StringToHash(name), false, name);
         public void ResetTrigger(int id) => Set(id, false, id.ToString());

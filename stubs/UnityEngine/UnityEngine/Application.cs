@@ -12,7 +12,14 @@ namespace UnityEngine
         public static bool isPlaying => true;
         /// <summary>False unless the host sets it, as an editor action would run.</summary>
         public static bool isEditor { get; set; }
-        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "Lorvezo");
+        private static string persistentData = Path.Combine(Path.GetTempPath(), "Lorvezo");
+
+        /// <summary>Set by the host; the folder exists, as Unity's does.</summary>
+        public static string persistentDataPath
+        {
+            get => Directory.CreateDirectory(persistentData).FullName;
+            set => persistentData = value;
+        }
         public static int targetFrameRate { get; set; } = -1;
         /// <summary>Set by the host to run as on a phone or a console.</summary>
         public static bool isMobilePlatform { get; set; }

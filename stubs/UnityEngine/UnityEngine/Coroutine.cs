@@ -1,24 +1,19 @@
-// Stand-in for Unity's coroutines and yield instructions (WaitForSeconds, WaitUntil, WaitWhile).
+// Stand-in for Unity's coroutines and the WaitUntil yield instruction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>
     /// Runs on its owner's frames until its iterator ends or it is stopped. A nested iterator runs at
-    /// once; WaitUntil and WaitWhile are checked from the next frame on, after Update.
+    /// once; WaitUntil is checked from the next frame on, after Update.
     /// </summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private object waitingFor;
-        private float resumeAt;
         private int lastStepFrame = -1;
         internal bool done;
 
@@ -40,7 +35,6 @@ namespace UnityEngine
             if (done || lastStepFrame == Time.frameCount) return;
             switch (waitingFor)
             {
-                case WaitForSeconds _ when Time.time < resumeAt:
                 case CustomYieldInstruction instruction when instruction.keepWaiting:
                 case Coroutine other when !other.done:
                 case AsyncOperation operation when !operation.isDone:
@@ -79,17 +73,9 @@ namespace UnityEngine
                     stack.Push(nested);
                     continue;
                 }
-                if (waitingFor is WaitForSeconds wait) resumeAt = Time.time + wait.seconds;
                 return;
             }
         }
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -109,17 +95,8 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
-
-        public override bool keepWaiting => predicate();
-    }
-
     /// <summary>An operation that completes over frames, such as a scene load.</summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone { get; private set; }
         public event Action<AsyncOperation> completed;

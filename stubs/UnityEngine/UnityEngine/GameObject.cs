@@ -14,8 +14,6 @@ namespace UnityEngine
         private bool active = true;
         private readonly HashSet<Type> addingTypes = new HashSet<Type>();
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -50,10 +48,8 @@ namespace UnityEngine
             addingTypes.Add(componentType);
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                {
-                    if (required != null && !addingTypes.Contains(required) && GetComponent(required) == null) AddComponent(required);
-                }
+                var required = require.m_Type0;
+                if (!addingTypes.Contains(required) && GetComponent(required) == null) AddComponent(required);
             }
             addingTypes.Remove(componentType);
             return AddComponentInternal(componentType);

@@ -5,21 +5,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
     public partial class Object
     {
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Clone(original, null, (position, rotation));
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Clone(original, parent, (position, rotation));
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
@@ -93,7 +87,7 @@ namespace UnityEngine
             {
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((field.Attributes & FieldAttributes.NotSerialized) != 0 || !(field.IsPublic || field.IsDefined(typeof(SerializeField), true))) continue;
+                    if (!Serialized.IsSerialized(field)) continue;
                     field.SetValue(copy, CopyValue(field.GetValue(original), map));
                 }
             }
@@ -120,9 +114,7 @@ namespace UnityEngine
             }
             var type = value.GetType();
             if (!type.IsClass || !type.IsDefined(typeof(SerializableAttribute), false)) return value;
-            var copy = RuntimeHelpers.GetUninitializedObject(type);
-            var constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            constructor?.Invoke(copy, null);
+            var copy = Serialized.New(type);
             CopyFields(value, copy, map);
             return copy;
         }

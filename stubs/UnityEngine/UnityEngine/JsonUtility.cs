@@ -24,8 +24,6 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             var text = new StringWriter();
@@ -46,7 +44,7 @@ namespace UnityEngine
                 for (var t = objectType; t != null && t != typeof(object); t = t.BaseType)
                 {
                     fields.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))));
+                        .Where(Serialized.IsSerialized));
                 }
                 return fields;
             }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object: names, "destroyed equals null", Destroy.
-using System;
 
 namespace UnityEngine
 {
@@ -17,8 +16,6 @@ namespace UnityEngine
             get => objectName;
             set => objectName = value;
         }
-
-        public int GetInstanceID() => instanceId;
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 

@@ -29,8 +29,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        [field: SerializeField] public Sprite sprite { get; set; }
-        [field: SerializeField] public Color color { get; set; } = new Color(1f, 1f, 1f);
     }
 
     public class TextMesh : Component

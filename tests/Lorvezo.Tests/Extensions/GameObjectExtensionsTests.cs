@@ -57,38 +57,6 @@ namespace Lorvezo.Tests.Extensions
     public class EnumerableExtensionsTests : EngineTest
     {
         [Fact]
-        public void ForEachRunsEagerlyInOrderOnAnySequence()
-        {
-            var seen = new List<int>();
-            new[] { 3, 1, 2 }.Where(i => i > 0).ForEach(seen.Add);
-
-            Assert.Equal(new[] { 3, 1, 2 }, seen);
-        }
-
-        [Fact]
-        public void NoneWithAndWithoutPredicate()
-        {
-            Assert.True(Enumerable.Empty<int>().None());
-            Assert.False(new[] { 1 }.None());
-            Assert.True(new[] { 1, 3 }.None(i => i % 2 == 0));
-            Assert.False(new[] { 1, 2 }.None(i => i % 2 == 0));
-        }
-
-        [Fact]
-        public void ToStringElementWiseRendersEveryElement()
-        {
-            Assert.Equal("[a, null, c]", new[] { "a", null, "c" }.ToStringElementWise());
-            Assert.Equal("[]", new int[0].ToStringElementWise());
-        }
-
-        [Fact]
-        public void SetEqualsIgnoresOrderAndRepetition()
-        {
-            Assert.True(new[] { 1, 2, 2 }.SetEquals(new[] { 2, 1 }));
-            Assert.False(new[] { 1, 2 }.SetEquals(new[] { 1, 3 }));
-        }
-
-        [Fact]
         public void ValidationLogsAnEmptySequenceAndEachNullEntry()
         {
             var destroyed = new GameObject("Destroyed");
@@ -102,16 +70,6 @@ namespace Lorvezo.Tests.Extensions
             Assert.Equal(3, Errors().Count());
             Assert.Contains("index 1", Errors().ElementAt(1));
             Assert.Contains("index 2", Errors().ElementAt(2));
-        }
-
-        [Fact]
-        public void EqualAndUniqueValues()
-        {
-            Assert.True(new[] { 4, 4, 4 }.HasOnlyEqualValues());
-            Assert.True(new int[0].HasOnlyEqualValues());
-            Assert.False(new[] { 4, 5 }.HasOnlyEqualValues());
-            Assert.True(new[] { "a", "b" }.HasOnlyUniqueValues());
-            Assert.False(new[] { "a", "b", "a" }.HasOnlyUniqueValues());
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Reflection;
 using Lorvezo.FiniteState;
 using Lorvezo.Primitives.Events;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Playables;
 using Xunit;
 using State = Lorvezo.FiniteState.FiniteState;
@@ -16,13 +15,6 @@ namespace Lorvezo.Tests.FiniteState
     {
         private readonly State play = ScriptableObject.CreateInstance<State>();
         private readonly State pause = ScriptableObject.CreateInstance<State>();
-
-        private static UnityEvent Recording(List<string> heard, string what)
-        {
-            var unityEvent = new UnityEvent();
-            unityEvent.AddListener(() => heard.Add(what));
-            return unityEvent;
-        }
 
         [Fact]
         public void EnableWithFiniteStateShowsTheObjectOnlyWhileTheStateIsActive()

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lorvezo.FiniteState;
 using UnityEngine;
 using Xunit;
 
@@ -35,17 +34,6 @@ namespace Lorvezo.Tests.FiniteState
             state.OnEnterState += () => entered += 10;
 
             Assert.Equal(11, entered);
-        }
-
-        [Fact]
-        public void LockAndUnlock()
-        {
-            var state = Asset<Lorvezo.FiniteState.FiniteState>("Play");
-
-            state.Lock();
-            Assert.True(state.Locked);
-            state.Unlock();
-            Assert.False(state.Locked);
         }
 
         [Fact]

@@ -33,6 +33,24 @@ namespace Lorvezo.Tests.Microbiomes
         protected ElementView Organism(string name, params System.Action<GameObject>[] abilities) =>
             Level.Prefabs.Element(name, "element." + name.ToLower(), 0, abilities);
 
+        /// <summary>
+        /// A scene component on a new object: its fields of the level's state manager and tutorial
+        /// system set, then configure, then its other empty scene references given child objects.
+        /// </summary>
+        protected T Wired<T>(System.Action<T> configure = null) where T : Component => Spawn<T>(c =>
+        {
+            for (var type = typeof(T); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (field.FieldType == typeof(StateManager)) field.SetValue(c, Level.StateManager);
+                    if (field.FieldType == typeof(TutorialSystem)) field.SetValue(c, Level.TutorialSystem);
+                }
+            }
+            configure?.Invoke(c);
+            Prefabs.Wire(c, Level.Localiser);
+        });
+
         protected static (string, object) Set(string field, object value) => (field, value);
 
         protected static List<T> ListOf<T>(params T[] items) => items.ToList();

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Example;
@@ -16,14 +15,6 @@ namespace Lorvezo.Tests.Microbiomes
 {
     public class HudTests : GameTest
     {
-        private T Wired<T>(System.Action<T> configure = null) where T : Component => Spawn<T>(c =>
-        {
-            if (Serialized.Has(c, "stateManager")) Serialized.Set(c, "stateManager", Level.StateManager);
-            if (Serialized.Has(c, "tutorialSystem")) Serialized.Set(c, "tutorialSystem", Level.TutorialSystem);
-            configure?.Invoke(c);
-            Prefabs.Wire(c, Level.Localiser);
-        });
-
         private static string Text(Component on, string field) => Serialized.Get<TMP_Text>(on, field).text;
 
         private static bool Open(Component on, string field) => Serialized.Get<Panel>(on, field).IsOpen;

@@ -2,7 +2,6 @@ using System.Linq;
 using Lorvezo.Microbiomes;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.InputSystem;
 using Xunit;
 using static Example.Prefabs;
 

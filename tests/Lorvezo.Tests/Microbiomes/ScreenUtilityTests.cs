@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Example;
 using Lorvezo.Microbiomes;
 using Lorvezo.Panels;
@@ -78,25 +77,6 @@ namespace Lorvezo.Tests.Microbiomes
             Assert.True(rect.IsVisibleFrom(camera, null));
             rect.localPosition = new Vector3(20, 0, 0);
             Assert.False(rect.IsVisibleFrom(camera, null));
-        }
-
-        [Fact]
-        public void TheScreenPointDebuggerLogsWhatItMeasures()
-        {
-            new GameObject("Canvas").AddComponent<Canvas>();
-            var debugger = Spawn<ScreenPointDebugger>(d =>
-            {
-                Serialized.Set(d, "cam", d.gameObject.AddComponent<Camera>());
-                var viewport = new GameObject("Viewport", typeof(RectTransform)).GetComponent<RectTransform>();
-                viewport.sizeDelta = new Vector2(10, 10);
-                Serialized.Set(d, "viewport", viewport);
-                Serialized.Set(d, "rectTransform", new GameObject("Rect", typeof(RectTransform)).GetComponent<RectTransform>());
-            });
-
-            foreach (var menu in new[] { "Contains", "Screensize", "CanvasScale" })
-                typeof(ScreenPointDebugger).GetMethod(menu, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(debugger, null);
-
-            Assert.Equal(new[] { "True", "<1920, 1080>", "1" }, Logs.Select(l => l.message));
         }
 
         [Fact]

@@ -30,12 +30,6 @@ namespace Lorvezo.Tests.Microbiomes
             EngineLoop.Frame();
         }
 
-        private T With<T>(System.Action<T> configure) where T : Component => Spawn<T>(c =>
-        {
-            if (Serialized.Has(c, "tutorialSystem")) Serialized.Set(c, "tutorialSystem", System);
-            configure(c);
-        });
-
         [Fact]
         public void TheMaskedScreenWaitsForItsButtonItsPanelsOrNothing()
         {
@@ -51,7 +45,7 @@ namespace Lorvezo.Tests.Microbiomes
                 if (close != null) config.PanelsToClose.Add(close);
                 return config;
             }
-            var screen = With<LevelTutorialMaskedScreen>(s =>
+            var screen = Wired<LevelTutorialMaskedScreen>(s =>
             {
                 Serialized.Set(s, "tutorialPanelScreen", NewPanel("Mask"));
                 Serialized.Set(s, "configurations", ListOf(Config(Step.Camera_0, false, button, shown), Config(Step.Camera_1, true, close: shown), Config(Step.Camera_2, true)));
@@ -75,7 +69,7 @@ namespace Lorvezo.Tests.Microbiomes
         {
             var steps = new[] { Step.Camera_0, Step.Camera_1, Step.Camera_2 };
             var buttons = steps.Select(s => new GameObject("Continue " + s).AddComponent<Button>()).ToList();
-            var screen = With<LevelTutorialMaskedScreen>(s =>
+            var screen = Wired<LevelTutorialMaskedScreen>(s =>
             {
                 Serialized.Set(s, "tutorialPanelScreen", NewPanel("Mask"));
                 Serialized.Set(s, "configurations", steps.Select((step, i) =>
@@ -107,7 +101,7 @@ namespace Lorvezo.Tests.Microbiomes
         public void ButtonsAndPanelsFollowTheStatesAndTheirTutorialSteps()
         {
             var button = new GameObject("Button").AddComponent<Button>();
-            With<InteractableByStateAndTutorial>(i =>
+            Wired<InteractableByStateAndTutorial>(i =>
             {
                 Serialized.Set(i, "interactableInStates", ListOf(Level.Placement));
                 Serialized.Set(i, "interactableInTutorial", ListOf(Step.Camera_1));
@@ -115,7 +109,7 @@ namespace Lorvezo.Tests.Microbiomes
                 Serialized.Set(i, "button", button);
             });
             var panel = NewPanel("Panel");
-            With<PanelsByStateOrTutorial>(p =>
+            Wired<PanelsByStateOrTutorial>(p =>
             {
                 Serialized.Set(p, "panels", ListOf(panel));
                 Serialized.Set(p, "tutorialState", Level.Tutorial);
@@ -142,12 +136,12 @@ namespace Lorvezo.Tests.Microbiomes
         public void APhaseTooltipOpensWhereAllowedAndShowsItsIndicatorsUntilTheNextClick()
         {
             var show = ScriptableObject.CreateInstance<SharedObservableBoolean>();
-            var tooltip = With<PhaseTooltipBehaviour>(p =>
+            var tooltip = Wired<PhaseTooltipBehaviour>(p =>
             {
                 Serialized.Set(p, "tooltipPanel", NewPanel("Tooltip"));
                 Serialized.Set(p, "showIndicators", show);
             });
-            With<PhaseTooltipBehaviourByStateAndTutorial>(p =>
+            Wired<PhaseTooltipBehaviourByStateAndTutorial>(p =>
             {
                 Serialized.Set(p, "interactableInStates", ListOf(Level.Placement));
                 Serialized.Set(p, "interactableInTutorial", ListOf(Step.Camera_0));
@@ -193,7 +187,7 @@ namespace Lorvezo.Tests.Microbiomes
         public void ATileSelectableInAStepCompletesItAndIsDeselectedLater()
         {
             var tile = Level.Tiles[1, 1];
-            var inStep = With<TileViewInTutorialStep>(t =>
+            var inStep = Wired<TileViewInTutorialStep>(t =>
             {
                 Serialized.Set(t, "tileView", tile);
                 Serialized.Set(t, "interactableIn", ListOf(Step.Camera_0));
@@ -215,14 +209,14 @@ namespace Lorvezo.Tests.Microbiomes
         public void ReplayButtonAndCameraFollowTheTutorial()
         {
             var replayPanel = NewPanel("Replay");
-            With<ReplayLevelWithTutorialButton>(r => Serialized.Set(r, "panel", replayPanel)).Reload();
+            Wired<ReplayLevelWithTutorialButton>(r => Serialized.Set(r, "panel", replayPanel)).Reload();
             Assert.True(replayPanel.IsOpen);
 
             var camera = Level.CameraController;
             var entry = new CameraInteractabilityByStateAndTutorialEntry();
             Serialized.Set(entry, "step", Step.Camera_1);
             Serialized.Set(entry, "zoomable", true);
-            With<CameraInteractabilityByStateAndTutorial>(c =>
+            Wired<CameraInteractabilityByStateAndTutorial>(c =>
             {
                 Serialized.Set(c, "cameraController", camera);
                 Serialized.Set(c, "fullyInteractableIn", ListOf(Level.Placement));

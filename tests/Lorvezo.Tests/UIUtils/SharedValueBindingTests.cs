@@ -7,7 +7,6 @@ using Lorvezo.Tests.Localisation;
 using Lorvezo.UIUtils;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -27,15 +26,9 @@ namespace Lorvezo.Tests.UIUtils
         public void PointerHandlerRaisesItsEventsPerPointerEvent()
         {
             var heard = new List<string>();
-            UnityEvent Heard(string what)
-            {
-                var e = new UnityEvent();
-                e.AddListener(() => heard.Add(what));
-                return e;
-            }
             var handler = Spawn<PointerHandler>(p =>
             {
-                foreach (var name in new[] { "Down", "Up", "Click", "Enter", "Exit" }) Serialized.Set(p, "onPointer" + name, Heard(name));
+                foreach (var name in new[] { "Down", "Up", "Click", "Enter", "Exit" }) Serialized.Set(p, "onPointer" + name, Recording(heard, name));
             });
             var at = new List<Vector2>();
             handler.OnPointerDownE += d => at.Add(d.position);

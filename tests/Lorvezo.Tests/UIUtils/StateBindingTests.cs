@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lorvezo.AssetManagement;
-using Lorvezo.Localisation;
 using Lorvezo.Panels;
 using Lorvezo.Primitives.Events;
 using Lorvezo.Tests.Localisation;

@@ -27,7 +27,7 @@ namespace Lorvezo.Microbiomes
 
         private IEnumerator Fly(Vector3 from, AvailableElementButton button, Action onCompleted)
         {
-            var to = button != null ? button.transform.position : from;
+            var to = button.transform.position;
             particles.transform.position = from;
             particles.Play();
             for (var time = 0f; time < flightTime; time += Time.deltaTime)
@@ -38,11 +38,7 @@ namespace Lorvezo.Microbiomes
 
             particles.transform.position = to;
             particles.Stop();
-            if (button != null)
-            {
-                button.ReloadText();
-            }
-
+            button.ReloadText();
             onCompleted();
         }
     }

@@ -40,7 +40,6 @@ namespace Lorvezo.Persistence
 
         public void SavePersistenceInformation()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonUtility.ToJson(PersistenceInformation, true));
         }
     }

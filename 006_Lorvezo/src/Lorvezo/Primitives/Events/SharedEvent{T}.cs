@@ -12,7 +12,5 @@ namespace Lorvezo.Primitives.Events
         public void Invoke(T value) => valueListeners?.Invoke(value);
 
         public void AddListener(Action<T> listener) => valueListeners += listener;
-
-        public void RemoveListener(Action<T> listener) => valueListeners -= listener;
     }
 }
