@@ -112,7 +112,7 @@ namespace Lorvezo.FiniteState
         public void OnDestroy()
         {
             for (int i = 0; i < nodes.Count; i++) {
-                (nodes[i] as FiniteStateNode)?.State.ResetState();
+                (nodes[i] as FiniteStateNode)?.State?.ResetState();
             }
         }
     }

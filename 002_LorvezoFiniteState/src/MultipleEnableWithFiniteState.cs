@@ -23,12 +23,11 @@ namespace Lorvezo.FiniteState
                 FiniteState state = states[i];
                 state.OnEnterState += OnEnterState;
                 state.OnExitState += OnExitState;
+            }
 
-                // Hides the object when any listed state is inactive, even if another listed state
-                // is active.
-                if (!state.IsActive) {
-                    gameObject.SetActive(false);
-                }
+            // Hides the object unless a listed state is active.
+            if (!System.Array.Exists(states, state => state.IsActive)) {
+                gameObject.SetActive(false);
             }
         }
 

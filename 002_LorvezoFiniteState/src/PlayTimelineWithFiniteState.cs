@@ -30,13 +30,10 @@ namespace Lorvezo.FiniteState
             state.OnEnterState += StateEntered;
         }
 
-        /// <summary>
-        /// Start has no null check, so an unassigned state throws here.
-        /// </summary>
         private void Start()
         {
             // Catches a state that was already active before this component subscribed in Awake.
-            if (state.IsActive) {
+            if (state != null && state.IsActive) {
                 StateEntered();
             }
 

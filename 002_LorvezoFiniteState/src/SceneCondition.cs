@@ -33,6 +33,7 @@ namespace Lorvezo.FiniteState
 
             // Seeds the loaded flag from scenes already open, since the sceneLoaded event only
             // reports scenes loaded after subscribing.
+            value = false;
             int sceneCount = SceneManager.sceneCount;
             for (int i = 0; i < sceneCount; i++) {
                 Scene scene = SceneManager.GetSceneAt(i);

@@ -68,9 +68,9 @@ namespace Lorvezo.FiniteState
                     t = -1;
                 }
                 else if (t < 0) {
-                    // Starts at one frame's delta, so with time = 1 and 0.25 s frames the output
-                    // turns true on the fifth update.
-                    t = Time.deltaTime;
+                    // Starts at zero and counts this frame's delta below, so with time = 1 and 0.25 s
+                    // frames the output turns true on the fifth update.
+                    t = 0;
                 }        
             }
             

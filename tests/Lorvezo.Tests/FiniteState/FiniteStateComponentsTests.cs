@@ -31,12 +31,17 @@ namespace Lorvezo.Tests.FiniteState
         [Fact]
         public void MultipleEnableWithFiniteStateShowsOnAnyEntryAndHidesOnAnyExit()
         {
+            MultipleEnableWithFiniteState Enable() =>
+                Spawn<MultipleEnableWithFiniteState>(e => Serialized.Set(e, "states", new[] { play, pause }));
+            var idle = Enable();
+            Assert.False(idle.gameObject.activeSelf);
+
             play.EnterState();
-            var enable = Spawn<MultipleEnableWithFiniteState>(e => Serialized.Set(e, "states", new[] { play, pause }));
-            Assert.False(enable.gameObject.activeSelf);
+            Assert.True(idle.gameObject.activeSelf);
+            var enable = Enable();
+            Assert.True(enable.gameObject.activeSelf);
 
             pause.EnterState();
-            Assert.True(enable.gameObject.activeSelf);
             play.ExitState();
             Assert.False(enable.gameObject.activeSelf);
         }
@@ -97,8 +102,10 @@ namespace Lorvezo.Tests.FiniteState
             Assert.Equal(2, plays);
 
             var late = Spawn<PlayTimelineWithFiniteState>(p => Serialized.Set(p, "state", play)).GetComponent<PlayableDirector>();
+            var unassigned = Spawn<PlayTimelineWithFiniteState>().GetComponent<PlayableDirector>();
             EngineLoop.Frame();
             Assert.Equal(PlayState.Playing, late.state);
+            Assert.NotEqual(PlayState.Playing, unassigned.state);
         }
 
         [Fact]

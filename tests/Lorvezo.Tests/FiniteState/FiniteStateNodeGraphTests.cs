@@ -65,8 +65,9 @@ namespace Lorvezo.Tests.FiniteState
             Assert.Equal(new[] { "A" }, entered);
             Assert.Equal(a.State, graph.Current);
 
-            // With time = 1 and 0.25 s frames the condition turns true on its fifth update.
-            EngineLoop.Frames(3, 0.25f);
+            // With time = 1 and 0.25 s frames the condition turns true on its fifth update once A is
+            // current.
+            EngineLoop.Frames(4, 0.25f);
             Assert.Equal(new[] { "A" }, entered);
             EngineLoop.Frame(0.25f);
             Assert.Equal(new[] { "A", "B" }, entered);
@@ -98,6 +99,8 @@ namespace Lorvezo.Tests.FiniteState
             Run();
 
             EngineLoop.Frames(3, 0.25f);
+            Assert.Equal(new[] { "A" }, entered);
+            EngineLoop.Frame(0.25f);
 
             Assert.Equal(new[] { "A", "B" }, entered);
         }
