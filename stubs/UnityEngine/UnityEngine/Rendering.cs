@@ -20,6 +20,8 @@ namespace UnityEngine
     {
         [field: SerializeField] public bool enabled { get; set; } = true;
         [field: SerializeField] public Material material { get; set; }
+        /// <summary>The stand-in makes no per-renderer copies, so the shared material is the one it holds.</summary>
+        public Material sharedMaterial => material;
         [field: SerializeField] public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
     }
 

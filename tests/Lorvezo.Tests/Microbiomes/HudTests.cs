@@ -62,6 +62,20 @@ namespace Lorvezo.Tests.Microbiomes
         }
 
         [Fact]
+        public void CurrentGoalPanelsCountStepsOnABoardInSeparateParts()
+        {
+            var red = Organism("Red");
+            var otherTile = EngineLoop.CreatePrefab("OtherTile").AddComponent<TileView>();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+                Serialized.Set(Level.Tiles[0, 0], "neighbours", ListOf<NeighbourDirectionTileView>());
+            Level.PlaceAtDesignTime(0, 0, red).AddGoal(GoalType.PlaceableOnTile, red, -1, Set("targetTile", otherTile)).Load();
+            var panels = Wired<CurrentGoalPanels>();
+            panels.InitializeLevel();
+
+            Assert.True(System.Threading.Tasks.Task.Run(panels.Reload).Wait(10000));
+        }
+
+        [Fact]
         public void TheTurnCounterAndThePhaseHighlighterFollowTheTurn()
         {
             Level.AddGoal(GoalType.TargetNumberOfPlaceables, Sugar, 3, Set("targetNumber", 1)).Load();

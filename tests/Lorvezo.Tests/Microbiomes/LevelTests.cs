@@ -39,7 +39,22 @@ namespace Lorvezo.Tests.Microbiomes
             Assert.Equal(NeighbourDirection.Direction.XNegZNeg, TileAt(1, 1).GetNeighbourDir(TileAt(0, 0)));
             Assert.Null(TileAt(0, 0).GetNeighbourDir(TileAt(2, 2)));
             Assert.Equal(4, TileAt(0, 0).GetNeighbours(1).Count);
+            Assert.Equal(9, TileAt(0, 0).GetNeighbours(2).Count);
             Assert.Same(TileAt(1, 0), TileAt(0, 0).FindNextEmptyNeighbour());
+        }
+
+        [Fact]
+        public void ADestroyedElementLeftOnItsTileLeavesTheTileToTheOneSpawnedThere()
+        {
+            var prey = Organism("Prey");
+            Level.PlaceAtDesignTime(1, 0, prey).Load();
+            var eaten = TileAt(1, 0).AnyElementState;
+
+            eaten.Destroy(DestructionType.Consumption);
+            var newborn = prey.SpawnInitialState(TileAt(1, 0), SpawnType.Reproduction);
+            eaten.ApplyDestruction();
+
+            Assert.Same(newborn, TileAt(1, 0).AnyElementState);
         }
 
         [Fact]

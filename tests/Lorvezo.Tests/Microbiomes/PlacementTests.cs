@@ -63,6 +63,26 @@ namespace Lorvezo.Tests.Microbiomes
             Host.Drag("Sugar", 2, 2);
             Assert.Equal(0, FragmentsAt(2, 2, Sugar));
         }
+
+        [Fact]
+        public void ADragLeftUndecidedBetweenPlacingAndScrollingLeavesTheNextDragToItsOwnMode()
+        {
+            var button = Level.Stock.Iterator.First().gameObject;
+            var scrollRect = Level.Stock.GetComponent<UnityEngine.UI.ScrollRect>();
+            void Send<T>(ExecuteEvents.EventFunction<T> handler, float y) where T : IEventSystemHandler =>
+                ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current) { position = new Vector2(100, y), delta = new Vector2(0, y - 100) }, handler);
+            scrollRect.enabled = true;
+            Send(ExecuteEvents.beginDragHandler, 100);
+            Send(ExecuteEvents.dragHandler, 102);
+            Send(ExecuteEvents.endDragHandler, 102);
+
+            scrollRect.enabled = false;
+            Send(ExecuteEvents.beginDragHandler, 100);
+            Send(ExecuteEvents.dragHandler, 120);
+
+            Assert.Equal(0f, Level.Stock.transform.localPosition.y);
+            Send(ExecuteEvents.endDragHandler, 120);
+        }
     }
 
     public class DroppedProducerTests : GameTest

@@ -65,6 +65,29 @@ namespace Lorvezo.Tests.Microbiomes
         }
 
         [Fact]
+        public void AMaskedScreenLoadedAgainWhileItsPanelClosesCompletesTheStepOnce()
+        {
+            var closing = NewPanel("Closing");
+            Serialized.Set(closing, "transitionDuration", 0.5f);
+            var config = new TutorialMaskedScreenConfiguration();
+            Serialized.Set(config, "step", Step.Camera_0);
+            Serialized.Set(config, "continueAutomatically", true);
+            config.PanelsToClose.Add(closing);
+            var screen = Wired<LevelTutorialMaskedScreen>(s =>
+            {
+                Serialized.Set(s, "tutorialPanelScreen", NewPanel("Mask"));
+                Serialized.Set(s, "configurations", ListOf(config));
+            });
+
+            screen.Reload();
+            screen.Reload();
+            EngineLoop.Frames(4, 0.25f);
+
+            Assert.Equal(new[] { Step.Camera_1 }, Steps);
+            Assert.DoesNotContain(Logs, l => l.type == LogType.Warning);
+        }
+
+        [Fact]
         public void AChainOfContinueButtonStepsIsWalkedToItsEndByClicks()
         {
             var steps = new[] { Step.Camera_0, Step.Camera_1, Step.Camera_2 };
@@ -194,6 +217,7 @@ namespace Lorvezo.Tests.Microbiomes
                 Serialized.Set(t, "deselectedIn", ListOf(Step.Camera_1));
             });
             inStep.Reload();
+            inStep.Reload();
             Host.Click(1, 1);
             Assert.Equal(new[] { Step.Camera_1 }, Steps);
             Assert.Same(TileAt(1, 1).AnyElementState.ElementView, Level.Prefabs.SharedPlaceableForInfo.Value);
@@ -203,6 +227,24 @@ namespace Lorvezo.Tests.Microbiomes
             Assert.Null(Level.Prefabs.SharedPlaceableForInfo.Value);
             inStep.Reset();
             Assert.True(tile.Interactable);
+        }
+
+        [Fact]
+        public void ATileLeftUnselectedInItsStepCompletesNoLaterStep()
+        {
+            var inStep = Wired<TileViewInTutorialStep>(t =>
+            {
+                Serialized.Set(t, "tileView", Level.Tiles[1, 1]);
+                Serialized.Set(t, "interactableIn", ListOf(Step.Camera_0));
+            });
+            inStep.Reload();
+            CompleteStep();
+            inStep.Reload();
+            inStep.Reset();
+
+            Host.Click(1, 1);
+
+            Assert.Equal(new[] { Step.Camera_1 }, Steps);
         }
 
         [Fact]
@@ -236,6 +278,31 @@ namespace Lorvezo.Tests.Microbiomes
 
             CompleteStep();
             Assert.True(camera.Zoomable && camera.Draggable);
+        }
+
+        [Fact]
+        public void ACameraStepLeftWithoutAZoomIsNotCompletedByTheNextOne()
+        {
+            var entries = new[] { Step.Camera_0, Step.Camera_1 }.Select(step =>
+            {
+                var entry = new CameraInteractabilityByStateAndTutorialEntry();
+                Serialized.Set(entry, "step", step);
+                return Serialized.Set(entry, "zoomable", true);
+            }).ToList();
+            Wired<CameraInteractabilityByStateAndTutorial>(c =>
+            {
+                Serialized.Set(c, "cameraController", Level.CameraController);
+                Serialized.Set(c, "fullyInteractableIn", ListOf(Level.Placement));
+                Serialized.Set(c, "configs", entries);
+                Serialized.Set(c, "tutorialStep", Level.Tutorial);
+            });
+            EngineLoop.Frame();
+            CompleteStep();
+
+            UnityEngine.InputSystem.Mouse.current.Scroll(new Vector2(0, -1));
+            EngineLoop.Frames(2);
+
+            Assert.Equal(new[] { Step.Camera_1, Step.Camera_2 }, Steps);
         }
     }
 }

@@ -85,6 +85,18 @@ namespace Lorvezo.Tests.Microbiomes
         }
 
         [Fact]
+        public void ALevelWithoutATutorialRunsNoneAfterOneLeftUnfinished()
+        {
+            Level.Load();
+
+            Serialized.Set(Serialized.Get<LevelsSystem>(System, "levelsSystem"), "currentLevel", Asset<LevelDefinition>("Plain"));
+            System.InitializeLevel();
+
+            Assert.Equal(Step.None, System.CurrentStep);
+            Assert.True(Completed);
+        }
+
+        [Fact]
         public void ACompletedTutorialIsNotRepeatedUntilReset()
         {
             Level.Load();

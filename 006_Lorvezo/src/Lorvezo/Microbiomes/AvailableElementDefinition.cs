@@ -61,9 +61,8 @@ namespace Lorvezo.Microbiomes {
 			}
 			
 			public void PlacedOne() {
-				// Decrements with no lower bound; for unlimited entries the count may go negative,
-				// which AnyAvailable ignores.
-				currentlyAvailable--;
+				// Unlimited entries keep their count, so it never reads as zero or below.
+				if (!definition.isUnlimited) currentlyAvailable--;
 			}
 
             public void IncreaseAvailability(int amount) {

@@ -97,6 +97,7 @@ namespace Lorvezo.Microbiomes
             tutorialStep.OnExitState -= SetNotInteractable;
             cameraController.OnDragged -= OnDragged;
             cameraController.OnZoomed -= OnZoomed;
+            cameraController.OnCameraActionEnd -= CameraActionEnd;
         }
 
         private void ReloadInTutorialStep()
@@ -131,10 +132,14 @@ namespace Lorvezo.Microbiomes
             }
         }
 
+        /// <summary>
+        /// Also stops waiting for a camera action, so a step left without one is not completed later.
+        /// </summary>
         private void SetNotInteractable()
         {
             cameraController.Zoomable = false;
             cameraController.Draggable = false;
+            cameraController.OnCameraActionEnd -= CameraActionEnd;
         }
 
         private void SetFullyInteractable()

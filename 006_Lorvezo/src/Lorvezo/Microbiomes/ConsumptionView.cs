@@ -190,8 +190,9 @@ namespace Lorvezo.Microbiomes
                 }
                 var visited = new List<TileView.TileState>();
                 var stack = new List<KeyValuePair<int, TileView.TileState>>();
-                // The element's own tile is tried first, at distance zero, before any neighbour.
-                TryConsumingOn(elementState.TileState);
+                // The element's own tile is tried first, at distance zero, before any neighbour; for
+                // elements it holds only the eater itself, so it is skipped.
+                if (ComponentPrefab.placeableType != PlaceableTypes.Elements) TryConsumingOn(elementState.TileState);
                 if (GetHasEaten() == false && ComponentPrefab.range > 0)
                 {
                     stack.Add(new KeyValuePair<int, TileView.TileState>(0, elementState.TileState));

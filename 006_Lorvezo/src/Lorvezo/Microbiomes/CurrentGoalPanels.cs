@@ -135,15 +135,19 @@ namespace Lorvezo.Microbiomes
 						// Breadth-first expansion: each pass adds every neighbour of the walked
 						// set, so number is the step count to the nearest target tile.
 						var walked = new HashSet<TileView.TileState>(this_goal_tile_states);
+						// A pass that reaches no new tile ends the walk, as on a board in separate
+						// parts.
+						var walkedBefore = 0;
 						do {
 							if(walked.Any(_ => _.TilePrefab == goal.Definition.TargetTile)) {
 								break;
 							}
+							walkedBefore = walked.Count;
 							// ToArray takes a snapshot so the set can be added to while its old
 							// members are read.
 							walked.ToArray().SelectMany(ts => ts.Neighbours).ForEach(ts => walked.Add(ts));
 							number++;
-						} while(walked.Count < stateManager.ActiveState.TileStates.Count);
+						} while(walked.Count > walkedBefore && walked.Count < stateManager.ActiveState.TileStates.Count);
 					}
 					targetText.text = number.ToString();
 					break;

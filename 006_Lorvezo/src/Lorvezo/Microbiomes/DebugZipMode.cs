@@ -24,6 +24,7 @@ namespace Lorvezo.Microbiomes
 
         public void Toggle()
         {
+            var previousTimeScale = Time.timeScale;
             if(on){
                 // Restores the scale that was in force when zip mode was switched on.
                 Time.timeScale = originalTimeScale;
@@ -35,9 +36,9 @@ namespace Lorvezo.Microbiomes
             }
 
             on = !on;
-            // Multiplies the physics step by the scale now in force: switching on at 20 turns 0.02
-            // into 0.4.
-            Time.fixedDeltaTime *= Time.timeScale;
+            // Scales the physics step with the time scale: switching on at 20 turns 0.02 into 0.4,
+            // and switching off turns it back.
+            Time.fixedDeltaTime *= Time.timeScale / previousTimeScale;
         }
     }
 }

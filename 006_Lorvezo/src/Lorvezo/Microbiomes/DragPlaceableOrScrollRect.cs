@@ -69,6 +69,7 @@ namespace Lorvezo.Microbiomes
         public void OnEndDrag(PointerEventData eventData)
         {
             draggingScrollRect = false;
+            startPos = Vector2.zero;
         }
     }
 }

@@ -660,8 +660,8 @@ namespace Lorvezo.Microbiomes
                     this.ElementView = null;
                 }
 
-                // The tile slot is cleared without checking that it still holds this state.
-                if (TileState != null)
+                // The tile slot is cleared only while it still holds this state, not a newer one.
+                if (TileState != null && TileState.AnyElementState == this)
                 {
                     TileState.AnyElementState = null;
                 }

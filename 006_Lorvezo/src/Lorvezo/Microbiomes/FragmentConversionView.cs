@@ -101,8 +101,8 @@ namespace Lorvezo.Microbiomes
                         .ForEach(mr =>
                         {
                             // Ghost preview: every renderer with a material is switched to the
-                            // ghost material.
-                            if (mr.material != null)
+                            // ghost material; the shared one is read, so no copy is made.
+                            if (mr.sharedMaterial != null)
                             {
                                 mr.material = ghostMaterial;
                             }

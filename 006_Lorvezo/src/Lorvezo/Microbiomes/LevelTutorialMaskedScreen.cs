@@ -94,9 +94,10 @@ namespace Lorvezo.Microbiomes
       if (configuration.PanelsToClose.Any()
         )
       {
-        // As with the opened panels, only the last closed panel's completion is watched.
+        // As with the opened panels, only the last closed panel's completion is watched; a handler
+        // from an earlier load is removed first.
         configuration.panelToCloseWithEvent = configuration.PanelsToClose.Last();
-        configuration.panelToCloseWithEvent.ResetOnOpenCompleteE();
+        configuration.panelToCloseWithEvent.OnCloseCompleteE -= OnCloseCompletedFromList;
         configuration.panelToCloseWithEvent.OnCloseCompleteE += OnCloseCompletedFromList;
 
         configuration.PanelsToClose

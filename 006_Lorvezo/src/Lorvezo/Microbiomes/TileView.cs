@@ -554,7 +554,7 @@ namespace Lorvezo.Microbiomes
 
 				for (var i = 0; i < range; i++)
 				{
-					prev = prev.SelectMany(ts => ts.neighbours.Values).Where(ts => !res.Contains(ts)).ToList();
+					prev = prev.SelectMany(ts => ts.neighbours.Values).Where(ts => !res.Contains(ts)).Distinct().ToList();
 					res.AddRange(prev);
 				}
 				

@@ -33,12 +33,13 @@ namespace Lorvezo.Microbiomes
     #region MUTUAL_APIS_METHODS
 
     /// <summary>
-    /// Subscribes only when the tile is interactable. OnSelected unsubscribes itself, so one
-    /// selection completes the step once.
+    /// Subscribes only when the tile is interactable, after dropping a subscription from an
+    /// earlier step. OnSelected unsubscribes itself, so one selection completes the step once.
     /// </summary>
     public void Reload()
     {
       tileView.Interactable = interactableIn.Contains(tutorialSystem.CurrentStep);
+      tileView.OnSelectedE -= OnSelected;
       if (tileView.Interactable)
       {
         tileView.OnSelectedE += OnSelected;

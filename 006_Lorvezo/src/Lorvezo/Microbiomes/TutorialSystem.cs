@@ -134,6 +134,7 @@ namespace Lorvezo.Microbiomes
         public void InitializeLevel()
         {
             var tutorialChain = GetTutorialChain(levelsSystem.CurrentLevel);
+            CurrentTutorial = TutorialEnums.Tutorial.None;
             if (tutorialChain != null)
             {
                 // LastOrDefault yields a default pair when nothing is saved, whose Key is compared
@@ -151,8 +152,7 @@ namespace Lorvezo.Microbiomes
                 }
             }
 
-            // On a non-tutorial level CurrentTutorial is left as it was, normally None after a
-            // reset or OnEnable.
+            // On a non-tutorial level no tutorial runs, whatever an earlier level left unfinished.
             if (CurrentTutorial != TutorialEnums.Tutorial.None)
             {
                 CurrentStep = TutorialEnums.First(CurrentTutorial);

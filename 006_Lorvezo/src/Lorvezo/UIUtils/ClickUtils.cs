@@ -35,8 +35,8 @@ namespace Lorvezo.UIUtils
             if (Mouse.current != null)
                 pos = Mouse.current.position.ReadValue();
             // A mouse position of exactly zero is taken as no mouse reading, and the first active
-            // touch is used instead.
-            if (pos == Vector2.zero)
+            // touch is used instead when there is one.
+            if (pos == Vector2.zero && Touch.activeTouches.Any())
                 pos = Touch.activeTouches.First().screenPosition;
             yield return new WaitUntil(
                 () =>
