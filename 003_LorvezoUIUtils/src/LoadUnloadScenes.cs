@@ -37,13 +37,14 @@ namespace Lorvezo.UIUtils
             if (sceneNames.Count == 0)
                 Debug.LogWarning($"LoadUnloadScene on {transform.GetPath()} has {nameof(sceneNames)}.Count == 0, making the component obsolete. Consider removing it.");
 
-            // Names are matched against build scene paths by suffix, e.g. "Menu" matches
-            // "Assets/Scenes/Menu.unity". Whatever remains is not in the build.
+            // Names are matched against build scene paths by file name, e.g. "Menu" matches
+            // "Assets/Scenes/Menu.unity" but not "Assets/Scenes/MainMenu.unity". Whatever remains
+            // is not in the build.
             var nonExistentScenes = sceneNames.Select(s => s + ".unity").ToList();
             for (var i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
             {
                 var scenePath = SceneUtility.GetScenePathByBuildIndex(i);
-                nonExistentScenes.RemoveAll(s => scenePath.EndsWith(s));
+                nonExistentScenes.RemoveAll(s => scenePath.EndsWith("/" + s));
             }
 
             if (nonExistentScenes.Any())

@@ -90,7 +90,7 @@ namespace Lorvezo.Tests.UIUtils
         {
             var panel = NewPanel();
             var show = ScriptableObject.CreateInstance<SharedEvent>();
-            Spawn<PanelByEventInState>(p =>
+            var byEvent = Spawn<PanelByEventInState>(p =>
             {
                 Serialized.Set(p, "states", new List<State> { play });
                 Serialized.Set(p, "events", new List<SharedEvent> { show });
@@ -108,6 +108,14 @@ namespace Lorvezo.Tests.UIUtils
             Assert.False(panel.IsOpen);
             show.Invoke();
             Assert.False(panel.IsOpen);
+
+            play.EnterState();
+            byEvent.enabled = false;
+            show.Invoke();
+            Assert.False(panel.IsOpen);
+            byEvent.enabled = true;
+            show.Invoke();
+            Assert.True(panel.IsOpen);
         }
 
         [Fact]

@@ -28,6 +28,8 @@ namespace Lorvezo.Panels
         {
             states.ForEach(s => s.OnEnterState -= OnEnterState);
             states.ForEach(s => s.OnExitState -= OnExitState);
+            // Stops listening while disabled; enabling in a listed state listens again at once.
+            events.ForEach(e => e.RemoveListener(OnEvent));
         }
 
         /// <summary>
