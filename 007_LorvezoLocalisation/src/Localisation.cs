@@ -330,13 +330,13 @@ namespace Lorvezo.Localisation
 		{
 			unchecked
 			{
-				// unchecked lets the multiply by 397 wrap on overflow. The fold is
-				// order-dependent: the definition, then each file in list order, then the folder
-				// name.
+				// unchecked lets the multiply by 397 wrap on overflow. The definition, then the
+				// files added up, each once and in any order, as Equals compares them as a set,
+				// then the folder name.
 				int hashCode = definition != null ? definition.GetHashCode() : 0;
-				foreach (LocalisationEntriesFile entriesFile in entriesFiles)
+				foreach (LocalisationEntriesFile entriesFile in entriesFiles.Distinct())
 				{
-					hashCode = (hashCode * 397) ^ (entriesFile != null ? entriesFile.GetHashCode() : 0);
+					hashCode += entriesFile != null ? entriesFile.GetHashCode() : 0;
 				}
 
 				hashCode = (hashCode * 397) ^ (subFolderName != null ? subFolderName.GetHashCode() : 0);

@@ -370,7 +370,8 @@ namespace Lorvezo.Localisation
 
 		/// <summary>
 		/// After creating the folder the watcher is rebuilt. InitWatcher calls back here, but the
-		/// folder now exists, so there is no recursion.
+		/// folder now exists, so there is no recursion; called from InitWatcher, the watcher built
+		/// here is then replaced there.
 		/// </summary>
 		private static void EnsureLocalisationDirExists()
 		{
@@ -489,6 +490,9 @@ namespace Lorvezo.Localisation
 
 			EnsureLocalisationDirExists();
 			EnsureDefaultLocalisationsExists();
+			// Where the folder had to be created above, a watcher was built there already; it is
+			// disposed before it is replaced.
+			_watcher?.Dispose();
 
 			// Subdirectories are included because each language has its own folder. LastWrite
 			// catches edits made in place.
