@@ -62,7 +62,7 @@ namespace Lorvezo.Tests.Microbiomes
         }
 
         [Fact]
-        public void CurrentGoalPanelsCountStepsOnABoardInSeparateParts()
+        public void CurrentGoalPanelsEndTheirWalkOnABoardInSeparateParts()
         {
             var red = Organism("Red");
             var otherTile = EngineLoop.CreatePrefab("OtherTile").AddComponent<TileView>();
