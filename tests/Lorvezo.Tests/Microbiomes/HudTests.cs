@@ -62,7 +62,7 @@ namespace Lorvezo.Tests.Microbiomes
         }
 
         [Fact]
-        public void CurrentGoalPanelsEndTheirWalkOnABoardInSeparateParts()
+        public async System.Threading.Tasks.Task CurrentGoalPanelsEndTheirWalkOnABoardInSeparateParts()
         {
             var red = Organism("Red");
             var otherTile = EngineLoop.CreatePrefab("OtherTile").AddComponent<TileView>();
@@ -72,7 +72,7 @@ namespace Lorvezo.Tests.Microbiomes
             var panels = Wired<CurrentGoalPanels>();
             panels.InitializeLevel();
 
-            Assert.True(System.Threading.Tasks.Task.Run(panels.Reload).Wait(10000));
+            await System.Threading.Tasks.Task.Run(panels.Reload).WaitAsync(System.TimeSpan.FromSeconds(10));
         }
 
         [Fact]
