@@ -124,17 +124,17 @@ namespace Lorvezo.Microbiomes
 					targetPanel.Open();
 					targetImage.sprite = goal.Definition.Prefab.Icon;
 					// Count the steps from the tiles holding this prefab to the target tile
-					var this_goal_tile_states = stateManager.ActiveState.TileStates.Where(ts =>
+					var goalTileStates = stateManager.ActiveState.TileStates.Where(ts =>
 							ts.NotDestroyedElementState?.ElementPrefab == goal.Definition.Prefab ||
 							ts.NotDestroyedFragmentStates.Any(fs => fs.FragmentPrefab == goal.Definition.Prefab))
 						.ToArray();
 					// Stays 0 when no tile holds the prefab, so "0" is shown both when the prefab
 					// is on the target and when it is missing.
 					var number = 0;
-					if(this_goal_tile_states.Any()) {
+					if(goalTileStates.Any()) {
 						// Breadth-first expansion: each pass adds every neighbour of the walked
 						// set, so number is the step count to the nearest target tile.
-						var walked = new HashSet<TileView.TileState>(this_goal_tile_states);
+						var walked = new HashSet<TileView.TileState>(goalTileStates);
 						// A pass that reaches no new tile ends the walk, as on a board in separate
 						// parts.
 						var walkedBefore = 0;

@@ -59,8 +59,7 @@ namespace Lorvezo.Microbiomes
             {
                 // Highlights are switched on again on each drag step while a preview exists.
                 stateManager.EnableHighlight(true);
-                var newPos = UnityEngine.Camera.main.ScreenToWorldPoint(GetMousePos(eventData));
-                modelBeingDragged.transform.position =  newPos;
+                modelBeingDragged.transform.position = UnityEngine.Camera.main.ScreenToWorldPoint(GetMousePos(eventData));
             }
         }
 
@@ -99,11 +98,11 @@ namespace Lorvezo.Microbiomes
             GameObject ret = null;
             if (prefab is ElementView asView)
             {
-                var instatiated = Instantiate(asView, at, UnityEngine.Quaternion.identity);
+                var instantiated = Instantiate(asView, at, UnityEngine.Quaternion.identity);
                 // Element views start in idle and face negative Z.
-                instatiated.Animator.Animator.SetTrigger(ElementAnimator.AnimatorTrigger.IdleTrigger.Trigger);
-                instatiated.Animator.SetFacing(NeighbourDirection.Direction.ZNeg);
-                ret = instatiated.gameObject;
+                instantiated.Animator.Animator.SetTrigger(ElementAnimator.AnimatorTrigger.IdleTrigger.Trigger);
+                instantiated.Animator.SetFacing(NeighbourDirection.Direction.ZNeg);
+                ret = instantiated.gameObject;
             }
             else
             {

@@ -76,7 +76,7 @@ namespace Lorvezo.Microbiomes
         /// components currently attached.
         /// </summary>
         IEnumerable<ElementComponentView> ElementComponentViews => GetComponents<ElementComponentView>();
-        int IndexAmonElements => this.indexAmongElements;
+        int IndexAmongElements => this.indexAmongElements;
 
         [NonSerialized]
         bool spawned;
@@ -412,7 +412,7 @@ namespace Lorvezo.Microbiomes
             public IEnumerable<FragmentView.FragmentState> EatenFragmentStates => this.consumers.SelectMany(consumer => consumer.GetEatenFragmentStates()).Where(fs=>fs != null);
             public IEnumerable<ElementView.ElementState>   EatenElementStates => this.consumers.SelectMany(consumer => consumer.GetEatenElementStates()).Where(es=>es != null);
 
-            public int      IndexAmongElements => this.ElementPrefab.IndexAmonElements;
+            public int      IndexAmongElements => this.ElementPrefab.IndexAmongElements;
             public string   Name => this.ElementPrefab.Name;
             public Sprite   Icon => this.ElementPrefab.Icon;
 

@@ -27,12 +27,12 @@ namespace Lorvezo.Microbiomes
 		[ContextMenu("Reload")]
 		public void Reload()
 		{
-			// True when the level is decided either way, despite the variable name; the panel and
-			// sprite follow this, while clicking also needs the placement state active.
-			var anyMissedGoalsAndNoUndergoing = stateManager.ActiveState.AllGoalsCompleted || stateManager.ActiveState.AnyGoalImpossible;
-			panel.SetOpen(anyMissedGoalsAndNoUndergoing);
-			buttonSprite.sprite = anyMissedGoalsAndNoUndergoing ? openSprite: closedSprite;
-			button.interactable = placement.IsActive && anyMissedGoalsAndNoUndergoing;
+			// True when the level is decided either way; the panel and sprite follow this, while
+			// clicking also needs the placement state active.
+			var levelDecided = stateManager.ActiveState.AllGoalsCompleted || stateManager.ActiveState.AnyGoalImpossible;
+			panel.SetOpen(levelDecided);
+			buttonSprite.sprite = levelDecided ? openSprite: closedSprite;
+			button.interactable = placement.IsActive && levelDecided;
 		}
 
 		private void OnEnable()                                                                            { button.onClick.AddListener(OnClick); }

@@ -92,10 +92,10 @@ namespace Lorvezo.Microbiomes
                 predictedElementState?.ElementView?.PredictionController?.ShowProduceIndicator(position);
                 if (state.NewFragmentState?.FragmentPrefab != null)
                 {
-                    var predictedFragmentViewPrefab = state.NewFragmentState?.FragmentPrefab?.transform.rotation ?? Quaternion.identity;
+                    var predictedFragmentRotation = state.NewFragmentState?.FragmentPrefab?.transform.rotation ?? Quaternion.identity;
                     predictedFragmentView = Instantiate(state.NewFragmentState.FragmentPrefab,
                         position,
-                        predictedFragmentViewPrefab);
+                        predictedFragmentRotation);
             
                     predictedFragmentView.GetComponentsInChildren<MeshRenderer>()
                         .ForEach(mr =>

@@ -104,8 +104,8 @@ namespace Lorvezo.Microbiomes {
 				return !completed && definition.AfterTurns != -1 && definition.AfterTurns < state.TurnCounter;
 			}
 			
-			public GoalState(GoalDefinition goalState) {
-				definition = goalState;
+			public GoalState(GoalDefinition goalDefinition) {
+				definition = goalDefinition;
 			}
 			
 			/// <summary>
@@ -138,9 +138,9 @@ namespace Lorvezo.Microbiomes {
                                                       definition.PrefabsToIgnore.Contains(es.ElementPrefab) ||
                                                       es.ElementPrefab == ev) && state.ElementStates.Any(),
 								              FragmentView fv =>
-									              state.NotDestroyedFragmentStates.All(es =>
-										              definition.PrefabsToIgnore.Contains(es.FragmentPrefab) ||
-										              es.FragmentPrefab == fv) &&
+									              state.NotDestroyedFragmentStates.All(fs =>
+										              definition.PrefabsToIgnore.Contains(fs.FragmentPrefab) ||
+										              fs.FragmentPrefab == fv) &&
 									              state.NotDestroyedFragmentStates.Any(),
 												_ => throw new ArgumentException("definition.prefab type not recognised")
 					              };

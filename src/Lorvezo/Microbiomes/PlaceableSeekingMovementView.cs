@@ -161,7 +161,7 @@ namespace Lorvezo.Microbiomes
                 // Collects goal tiles: every tile within range of a tile holding the sought
                 // fragment or element, or of an empty tile when seeking empty ground, minus tiles
                 // held by another element.
-                TileView.TileState[] seekingPlaceables = elementState.TileState.LevelState.TileStates
+                TileView.TileState[] goalTiles = elementState.TileState.LevelState.TileStates
                     .Where(ts =>
                     {
                         if (ts.NotDestroyedFragmentStates.Any(fs => fs.FragmentPrefab == ComponentPrefab.fragmentPrefabToSeek))
@@ -180,25 +180,25 @@ namespace Lorvezo.Microbiomes
                                ComponentPrefab.fragmentPrefabToSeek == null &&
                                ts.NotDestroyedFragmentStates.None();
                     })
-                    .SelectMany(fs => fs.GetNeighbours(ComponentPrefab.range))
+                    .SelectMany(ts => ts.GetNeighbours(ComponentPrefab.range))
                     .Distinct()
                     .Where(ts => !ts.HasNotDestroyedElement || ts.NotDestroyedElementState == elementState)
                     .ToArray();
 
                 // Already standing on a goal tile, so the element stays put; this is also why
                 // range 0 means "reach the target tile itself".
-                if (seekingPlaceables.Contains(elementState.TileState))
+                if (goalTiles.Contains(elementState.TileState))
                 {
                     return;
                 }
                 
                 // When a path fragment is required, only goal tiles that also hold it remain, so
                 // the element never stops off such a trail.
-                seekingPlaceables = seekingPlaceables
+                goalTiles = goalTiles
                     .Where(ts => ComponentPrefab.requirePrefabOnPath == null || ts.NotDestroyedFragmentStates.Any(
                         fs => fs.FragmentPrefab == ComponentPrefab.requirePrefabOnPath)).ToArray();
 
-                if (seekingPlaceables.Any())
+                if (goalTiles.Any())
                 {
                     // Search begins from free neighbours; each entry keeps the first step that
                     // started its path so the winner's first move can be taken directly.
@@ -216,7 +216,7 @@ namespace Lorvezo.Microbiomes
                         var current = frontier[0];
                         frontier.RemoveAt(0);
 
-                        if (seekingPlaceables.Contains(current.lastStep))
+                        if (goalTiles.Contains(current.lastStep))
                         {
                             from = elementState.TileState;
                             to = current.firstStep;

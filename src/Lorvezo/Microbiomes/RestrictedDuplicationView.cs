@@ -177,17 +177,17 @@ namespace Lorvezo.Microbiomes
 
                 // An element that cannot consume always passes the food test; one that can must
                 // have eaten this turn.
-                var canGetFoodToDupliate = !elementState.CanConsume || elementState.HasEaten;
+                var canGetFoodToDuplicate = !elementState.CanConsume || elementState.HasEaten;
                 // An empty tile list allows duplication on any tile.
                 TileRequirement = ComponentPrefab.tilePrefabsToDuplicateOn.None() || ComponentPrefab.tilePrefabsToDuplicateOn.Contains(elementState.TileState.TilePrefab);
-                var requireNoFragmentsToDuplicate = !ComponentPrefab.requireNoFragmentsToDuplicate || elementState.TileState.NotDestroyedFragmentStates.None();
+                var noFragmentsRequirementMet = !ComponentPrefab.requireNoFragmentsToDuplicate || elementState.TileState.NotDestroyedFragmentStates.None();
                 // An empty list means no particular food is needed; otherwise at least one eaten
                 // fragment must be in the list.
-                var requireFragmentsToDuplicate = ComponentPrefab.fragmentPrefabsToDuplicateAfter.None() ||
+                var fragmentsRequirementMet = ComponentPrefab.fragmentPrefabsToDuplicateAfter.None() ||
                                   elementState.EatenFragmentStates.Select(fs => fs.FragmentPrefab)
                                       .Any(fp => ComponentPrefab.fragmentPrefabsToDuplicateAfter.Contains(fp));
                 
-                if (canGetFoodToDupliate && TileRequirement && requireNoFragmentsToDuplicate && requireFragmentsToDuplicate)
+                if (canGetFoodToDuplicate && TileRequirement && noFragmentsRequirementMet && fragmentsRequirementMet)
                 {
                     // When no free neighbour exists the element does not divide, and no direction
                     // or application is set.

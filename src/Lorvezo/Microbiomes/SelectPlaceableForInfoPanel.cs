@@ -59,8 +59,8 @@ namespace Lorvezo.Microbiomes
             if (sharedPlaceableForInfo.Value == availableElementButton.Content.Prefab)
             {
                 // Converts the click into the panel's local space to test against its rect.
-                var v = (Vector2)panelIfClickedOnToKeepOpen.InverseTransformPoint(pos);
-                if (panelIfClickedOnToKeepOpen.rect.Contains(v))
+                var localPoint = (Vector2)panelIfClickedOnToKeepOpen.InverseTransformPoint(pos);
+                if (panelIfClickedOnToKeepOpen.rect.Contains(localPoint))
                 {
                     StartCoroutine(ClickUtils.WaitUntilNextClick(Deselected));
                 }

@@ -265,9 +265,7 @@ namespace Lorvezo.Microbiomes
 	
 				var localPosition = (Vector2)panelIfClickedOnToKeepOpen.InverseTransformPoint(pos);
 	
-				var contains = panelIfClickedOnToKeepOpen.rect.Contains(localPosition);
-				
-				if (contains)
+				if (panelIfClickedOnToKeepOpen.rect.Contains(localPosition))
 				{
 					waitForDeselectRoutine = StartCoroutine(ClickUtils.WaitUntilNextClick((Action<Vector2>)Deselected));
 				}
@@ -467,7 +465,7 @@ namespace Lorvezo.Microbiomes
 				LevelState = levelState;
 				TileView = tileState.TileView;
 				TilePrefab = tileState.TilePrefab;
-				fragmentStates.AddRange(tileState.fragmentStates.Select(ts => new FragmentView.FragmentState(ts, this, ts.FragmentOrigin)));
+				fragmentStates.AddRange(tileState.fragmentStates.Select(fs => new FragmentView.FragmentState(fs, this, fs.FragmentOrigin)));
 				
 				if (tileState.AnyElementState != null)
 				{
@@ -563,10 +561,10 @@ namespace Lorvezo.Microbiomes
 			
 			public NeighbourDirection.Direction? GetNeighbourDir(TileState tileState)
 			{
-				var dir = neighbours.SingleOrDefault(pair => pair.Value == tileState);
+				var neighbour = neighbours.SingleOrDefault(pair => pair.Value == tileState);
 				// A missing match yields a default pair with a null value, which is turned into a
 				// null direction.
-				return dir.Value != null ? dir.Key : (NeighbourDirection.Direction?) null;
+				return neighbour.Value != null ? neighbour.Key : null;
 			}
 		}
 	}

@@ -34,9 +34,9 @@ namespace Lorvezo.Microbiomes
                 Debug.Log("The goals for this level do not share all the same AfterTurns value - the turns left countdown will be correct for the first one.");
             }
 
-            var max = turns.FirstOrDefault();
+            var afterTurns = turns.FirstOrDefault();
             // An AfterTurns of -1 marks no limit: the medal panel shows turns taken so far.
-            if (max == -1)
+            if (afterTurns == -1)
             {
                 text.text = (stateManager.ActiveState.TurnCounter - 1).ToString();
                 medalPanel.Open();
@@ -46,7 +46,7 @@ namespace Lorvezo.Microbiomes
             {
                 // Inclusive of the current turn, so AfterTurns 5 on turn 3 shows 3; values below
                 // zero show 0.
-                var turnsLeft = (max - stateManager.ActiveState.TurnCounter) + 1;
+                var turnsLeft = (afterTurns - stateManager.ActiveState.TurnCounter) + 1;
                 text.text = turnsLeft >= 0 ? turnsLeft.ToString() : 0.ToString();
                 medalPanel.Close();
                 turnPanel.Open();

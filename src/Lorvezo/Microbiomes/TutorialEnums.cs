@@ -222,13 +222,13 @@ namespace Lorvezo.Microbiomes
 				return Step.None;
 
 			// Single also throws if two tutorials in this chain share the step.
-			var tkvp = chain.Single(tsc => tsc.Value.Contains(current));
+			var tutorialSteps = chain.Single(kv => kv.Value.Contains(current));
 			// Never moves on to the next tutorial's steps: Next(Objective_1) gives
 			// SplitterBehaviour_0, but Next(Turn_1) gives None.
-			for(int i = 0; i < tkvp.Value.Count; i++)
-				if(tkvp.Value[i] == current)
-					if(i < tkvp.Value.Count - 1)
-						return tkvp.Value[i + 1];
+			for(int i = 0; i < tutorialSteps.Value.Count; i++)
+				if(tutorialSteps.Value[i] == current)
+					if(i < tutorialSteps.Value.Count - 1)
+						return tutorialSteps.Value[i + 1];
 					else
 						return Step.None; // Last step of this tutorial
 
@@ -237,14 +237,14 @@ namespace Lorvezo.Microbiomes
 
 		public static Step First(Tutorial tutorial) {
 			// Flattens all chains; a tutorial registered twice makes SingleOrDefault throw.
-			var c = Chains.SelectMany(tcs => tcs).SingleOrDefault(tc => tc.Key == tutorial);
+			var tutorialSteps = Chains.SelectMany(tcs => tcs).SingleOrDefault(tc => tc.Key == tutorial);
 			// An unregistered tutorial yields a default pair whose list is null, so this returns
 			// Step.None.
-			if(c.Value == default)
+			if(tutorialSteps.Value == default)
 				return default;
 
 			// An entry with an empty step list would make First() throw InvalidOperationException.
-			return c.Value.First();
+			return tutorialSteps.Value.First();
 		}
 
 		/// <summary>

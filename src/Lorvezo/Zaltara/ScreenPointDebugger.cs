@@ -47,8 +47,8 @@ namespace Lorvezo.UIUtils
             if (camera != null)
             {
                 // The target shares this object's height, so LookAt never tilts it up or down.
-                Vector3 targetPostition = new(camera.transform.position.x, transform.position.y, camera.transform.position.z);
-                transform.LookAt(targetPostition);
+                Vector3 targetPosition = new(camera.transform.position.x, transform.position.y, camera.transform.position.z);
+                transform.LookAt(targetPosition);
                 // LookAt replaces the whole rotation first, so adding the starting angles here
                 // does not build up from frame to frame.
                 transform.Rotate(original);
