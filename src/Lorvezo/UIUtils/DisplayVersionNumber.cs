@@ -16,8 +16,7 @@ namespace Lorvezo.UIUtils
 
         void Start()
         {
-            var version = lorvezoProjectSettings.InternalBuildNumber;
-            text.SetArgs(version);
+            text.SetArgs(lorvezoProjectSettings.InternalBuildNumber);
         }
     }
 }
