@@ -39,7 +39,7 @@ namespace Lorvezo.FiniteState
         [NonSerialized]
         private bool active;
         [NonSerialized]
-        private bool temp;
+        private bool anyInputTrue;
 
         protected override void Init()
         {
@@ -85,12 +85,12 @@ namespace Lorvezo.FiniteState
         {
             // An active node does not stage its own state again.
             if (!active) {
-                temp = false;
+                anyInputTrue = false;
                 for (int i = 0; i < inputCount; i++) {
-                    temp |= (bool)inputPort.GetConnection(i).GetOutputValue();
+                    anyInputTrue |= (bool)inputPort.GetConnection(i).GetOutputValue();
                 }
 
-                if (temp) {
+                if (anyInputTrue) {
                     // Stages only; the graph picks the winner after every node has updated.
                     stateGraph?.Stage(finiteState, priority);
                 }

@@ -23,7 +23,7 @@ namespace Lorvezo.FiniteState
         [NonSerialized]
         protected int inputCount;
         [NonSerialized]
-        private bool temp;
+        private bool anyInputTrue;
 
         protected override void Init()
         {
@@ -38,12 +38,12 @@ namespace Lorvezo.FiniteState
 
         public void Update()
         {
-            temp = false;
+            anyInputTrue = false;
             for (int i = 0; i < inputCount; i++) {
-                temp |= (bool)inputPort.GetConnection(i).GetOutputValue();
+                anyInputTrue |= (bool)inputPort.GetConnection(i).GetOutputValue();
             }
 
-            if (temp) {
+            if (anyInputTrue) {
                 // Maximum priority guarantees this beats any other staged state.
                 stateGraph?.Stage(null, int.MaxValue);
             }
