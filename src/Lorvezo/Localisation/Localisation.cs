@@ -134,25 +134,25 @@ namespace Lorvezo.Localisation
 		/// </summary>
 		public Localisation(string dir)
 		{
-			subFolderName = ((FileSystemInfo) new DirectoryInfo(dir)).Name;
-			List<FileInfo> list = FindJsonFiles().ToList();
-			FileInfo fileInfo = list.SingleOrDefault(f => f.Name.Contains(DefinitionFileNameBase));
-			if (!(fileInfo is null))
+			subFolderName = new DirectoryInfo(dir).Name;
+			List<FileInfo> jsonFiles = FindJsonFiles().ToList();
+			FileInfo definitionFile = jsonFiles.SingleOrDefault(f => f.Name.Contains(DefinitionFileNameBase));
+			if (!(definitionFile is null))
 			{
-				definition = JsonReader.ReadJson<LocalisationDefinition>(fileInfo.FullName);
-				list.Remove(fileInfo);
+				definition = JsonReader.ReadJson<LocalisationDefinition>(definitionFile.FullName);
+				jsonFiles.Remove(definitionFile);
 			}
 			else
 			{
 				Debug.LogError($"Localisation could not find definition file containing \"{DefinitionFileNameBase}\" in its name in {dir}.");
 			}
 
-			foreach (FileInfo fileInfo2 in list)
+			foreach (FileInfo entriesFileInfo in jsonFiles)
 			{
-				var value = JsonReader.ReadJson<LocalisationEntriesFile>(fileInfo2.FullName);
+				var entriesFile = JsonReader.ReadJson<LocalisationEntriesFile>(entriesFileInfo.FullName);
 				// The name on disk overrides any file name stored inside the JSON.
-				value.FileName = fileInfo2.Name;
-				entriesFiles.Add(value);
+				entriesFile.FileName = entriesFileInfo.Name;
+				entriesFiles.Add(entriesFile);
 			}
 
 			// Runs after all files are read; the enumeration order of the files decides which

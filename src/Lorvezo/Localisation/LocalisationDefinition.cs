@@ -63,7 +63,7 @@ namespace Lorvezo.Localisation
 		{
 			// Ordinal, case-sensitive match with SharedLocaliser.CommentsLanguageID; this id has
 			// no culture of its own.
-			if (id.Equals("comments"))
+			if (id.Equals(SharedLocaliser.CommentsLanguageID))
 			{
 				Culture = CultureInfo.CurrentCulture;
 				return;
@@ -74,11 +74,11 @@ namespace Lorvezo.Localisation
 				// current culture, so Culture is non-null afterwards.
 				Culture = new CultureInfo(id);
 			}
-			catch (Exception arg)
+			catch (Exception exception)
 			{
 				Culture = CultureInfo.CurrentCulture;
 				Debug.LogError(
-					$"{nameof(LocalisationDefinition)}.{nameof(UpdateCulture)}: Could not find {nameof(CultureInfo)} for {nameof(id)} \"{id}\": {arg}");
+					$"{nameof(LocalisationDefinition)}.{nameof(UpdateCulture)}: Could not find {nameof(CultureInfo)} for {nameof(id)} \"{id}\": {exception}");
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace Lorvezo.Localisation
 		/// </summary>
 		private const string StaticDefaultLanguageID = "de-CH";
 		/// <summary>
-		/// Must match the literal that LocalisationDefinition.UpdateCulture checks for.
+		/// LocalisationDefinition.UpdateCulture gives this id no culture of its own.
 		/// </summary>
 		public const string CommentsLanguageID = "comments";
 
@@ -515,8 +515,8 @@ namespace Lorvezo.Localisation
 		private static void OnLocalisationsChangedOnDisk(object sender, FileSystemEventArgs e)
 		{
 			// A deleted folder no longer exists and so counts only through the extension test. The
-			// ".json" match is case-sensitive.
-			if (Directory.Exists(e.FullPath) || new FileInfo(e.FullPath).Extension.Equals(".json"))
+			// extension match is case-sensitive.
+			if (Directory.Exists(e.FullPath) || new FileInfo(e.FullPath).Extension.Equals(Localisation.JsonExtension))
 			{
 				_sourcesChanged = true;
 			}
@@ -536,10 +536,10 @@ namespace Lorvezo.Localisation
 		/// </summary>
 		private string GetExportTitles()
 		{
-			return "Localisation ID" + "\t" +
-			       "Comment" + "\t" +
-			       localisations.Select(l => "Localisation File " + l.GetNameIn(l.ID)).Aggregate((s1, s2) => s1 + "\t" + s2) + "\t" +
-			       localisations.Select(l => "Original Localisation Text " + l.GetNameIn(l.ID) + "\t" + "New Localisation Text " + l.GetNameIn(l.ID)).Aggregate((s1, s2) => s1 + "\t" + s2);
+			return "Localisation ID" + ExportDelimiter +
+			       "Comment" + ExportDelimiter +
+			       localisations.Select(l => "Localisation File " + l.GetNameIn(l.ID)).Aggregate((s1, s2) => s1 + ExportDelimiter + s2) + ExportDelimiter +
+			       localisations.Select(l => "Original Localisation Text " + l.GetNameIn(l.ID) + ExportDelimiter + "New Localisation Text " + l.GetNameIn(l.ID)).Aggregate((s1, s2) => s1 + ExportDelimiter + s2);
 		}
 
 		private const string ExportDelimiter = "\t";
