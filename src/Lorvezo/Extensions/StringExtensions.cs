@@ -149,12 +149,6 @@ namespace Lorvezo.Extensions
                 throw new ArgumentNullException("source");
             }
 
-            // A char is a value type; boxed it is never null, so this branch never throws.
-            if ((object)replacement == null)
-            {
-                throw new ArgumentNullException("replacement");
-            }
-
             char[] characters = source.ToCharArray();
             int length = characters.Length;
             StringBuilder builder = new StringBuilder();
